@@ -120,7 +120,7 @@ public class CompBuilding : CompBase
 		}
 		
 		Instantiate(Resources.Load("Objects/Fx/F03"), this.transform.position+Vector3.up*0.2f, this.transform.rotation);
-		Singleton<SoundSystem>.Ref.PlaySFX( SFX.BUILDING_BREAK, this.transform.position );
+		Singleton<SoundSystem>.Ref.PlaySFX( (int)SoundType.BUILDING_BREAK, this.transform.position );
 	}
 	
 	public void OnActionEnd( GObject rGObject )

@@ -174,7 +174,7 @@ public class CompCombat : CompBase
 							else
 							{
 								Singleton<MessageSystem>.Ref.SendMessage("CompAction.RunAction",  m_rOwner.Id, m_rOwner.Id, ActionShake.Create( new Vector3(0.08f,0,0.08f), 0.2f ), 0 );
-								Singleton<MessageSystem>.Ref.SendMessage("CompSound.PlaySound", m_rOwner.Id, m_rOwner.Id, VoiceTrigger.TRIGGER_DAMAGED, 0 );
+								Singleton<MessageSystem>.Ref.SendMessage("CompSound.PlaySound", m_rOwner.Id, m_rOwner.Id, (int)SoundType.TRIGGER_DAMAGED, 0 );
 							}
 						}
 					}
@@ -255,7 +255,7 @@ public class CompCombat : CompBase
 			// 타격 이펙트 생성
 			Instantiate( Resources.Load("Objects/Fx/F02"), rContactPoint, Quaternion.LookRotation( -rAssaulter.transform.forward ) );
 
-			Singleton<SoundSystem>.Ref.PlaySFX(SFX.BUILDING_HIT, base.transform.position );
+			Singleton<SoundSystem>.Ref.PlaySFX((int)SoundType.BUILDING_HIT, base.transform.position );
 			break;
 		}
 	}

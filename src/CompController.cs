@@ -228,7 +228,7 @@ public class CompController : CompBase
         m_bGround = true;
 
         Singleton<MessageSystem>.Ref.SendMessage("CompSound.PlaySound", m_rOwner.Id, m_rOwner.Id,
-            (int)SoundDefinition.SOUND_TYPE.LAND, 0.0f);
+            (int)SoundType.LAND, 0.0f);
 
         if (!m_rCompRobot.Steerable)
         {
@@ -283,7 +283,7 @@ public class CompController : CompBase
         else
         {
             // Pick up the item
-            if (m_rCompEquip.Item != null && m_rTriggerItem.GetComponent<CompItem>(CompType.CT_ITEM).Type != ITEMTYPE.ITEMTYPE_GROUND_USE)
+            if (m_rCompEquip.Item != null && m_rTriggerItem.GetComponent<CompItem>(CompType.CT_ITEM).Type != CompItem.ItemType.CONSUME)
             {
                 Singleton<MessageSystem>.Ref.SendMessage("CompCombo.AddComboKey", m_rOwner.Id, m_rOwner.Id,
                     m_rCompEquip.Item.GetComponent<CompItem>(CompType.CT_ITEM).ComboKey, 0.0f);

@@ -269,7 +269,7 @@ public class StateAssaulted : StateBase
         Singleton<MessageSystem>.Ref.SendMessage("CompAnimation.CrossFade", rOwner.Id, rOwner.Id, "Damage01", 0f);
 		// Steering stays off for the whole damage reaction; OnExit turns it back on.
 		Singleton<MessageSystem>.Ref.SendMessage("CompRobot.SetSteerable", rOwner.Id, rOwner.Id, false, 0f);
-        Singleton<MessageSystem>.Ref.SendMessage("CompSound.PlaySound", rOwner.Id, rOwner.Id, (int)CompSound.SoundType.DAMAGED, 0f);
+        Singleton<MessageSystem>.Ref.SendMessage("CompSound.PlaySound", rOwner.Id, rOwner.Id, (int)SoundType.DAMAGED, 0f);
 		
 		CompAnimation pAnimation = rOwner.GetComponent<CompAnimation>(CompType.CT_ANIMATION);
 		pAnimation.OnAnimEnd += OnAnimEnd;

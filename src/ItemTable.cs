@@ -2,25 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-public class ItemRecord
-{
-	public int m_iId;
-	public string m_strName;
-	public char m_chComboKey;
-	public float m_fGroundOffset;
-	public CompItem.ItemType m_eType;
-	public float m_fPower;
-	public float m_fAssaultRadius;
-	public float m_fReloadTime;
-	public int m_iAmmoTid;
-	public int m_iAmmoCount;
-	public int m_iSoundTid;
-
-	public ItemRecord()
-	{
-	}
-}
-
 public class ItemTable
 {
 	public Dictionary<int, ItemRecord> m_rItemTable = new Dictionary<int, ItemRecord>();

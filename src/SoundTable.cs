@@ -3,6 +3,14 @@ using System.Collections.Generic;
 
 public class SoundRecord
 {
+    // The Id groups of the sound table.
+    public enum SoundType
+    {
+        ST_BGM,
+        ST_SFX,
+        ST_UI,
+    }
+
     public int m_iId;
     public int m_iSoundId;
     public string m_strName;

@@ -34,9 +34,10 @@ public class UIOwnRobotListItem : MonoBehaviour
 
 		if(bSelect)
 		{
-			Singleton<GameData>.Ref.GetGVar("ROBOT").Val = m_iRobotTid.ToString();
 			// Paint resets to 0 on a robot change and the paint list is rebuilt for the new robot.
-			Singleton<GameData>.Ref.GetGVar("PAINT").Val = "0";
+			if (Singleton<GameData>.Ref.GetGVar("ROBOT").IVal != m_iRobotTid)
+				Singleton<GameData>.Ref.GetGVar("PAINT").Val = "0";
+			Singleton<GameData>.Ref.GetGVar("ROBOT").Val = m_iRobotTid.ToString();
 			Singleton<PlayerData>.Ref.Lobby.m_rBattle.SendMessage("ReloadOwnPaint", SendMessageOptions.DontRequireReceiver);
 		}
 	}

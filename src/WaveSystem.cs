@@ -77,7 +77,7 @@ public class WaveSystem : Singleton<WaveSystem>
             Quaternion rRotation = rSpawnList[i].rotation;
 
             Instantiate(Resources.Load("Objects/Fx/F07"), rPosition, rRotation);
-            Singleton<SoundSystem>.Ref.PlaySFX(SFX.SFX_STANDUP, rPosition);
+            Singleton<SoundSystem>.Ref.PlaySFX((int)SoundType.SFX_STANDUP, rPosition);
             yield return new WaitForSeconds(0.5f);
 
             // Pop returns null for a tid with no pool, and the next line would then fail.

@@ -1,0 +1,130 @@
+// The prefabs and assets that the scripts load by path, built in code from the tables: lobby list
+// items, robots, paint textures and sound clips (blank placeholders).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Prefabs
+	{
+		public static void Register()
+		{
+			Resources.Registered["UI/Lobby/OwnRobotListItem"] = p => OwnRobotListItem();
+			Resources.Registered["UI/Lobby/OwnPaintListItem"] = p => OwnPaintListItem();
+			Resources.Registered["UI/Lobby/ReinforceListItem"] = p => ReinforceListItem();
+			Resources.Registered["UI/Lobby/RankListItem"] = p => RankListItem();
+			Resources.Registered["Objects/Robot/"] = RobotAsset;
+			Resources.Registered["Sound/"] = p => new AudioClip { name = p, length = 1 };
+		}
+
+		/// <summary>A list item: touching it sends OnSelectItem to the list that the script sets as its target.</summary>
+		static GameObject ListItem(string strName)
+		{
+			GameObject g = Engine.Prefab(strName);
+			g.layer = UI.Layer;
+			g.AddComponent<BoxCollider>().size = new Vector3(100, 40, 1);
+			g.AddComponent<UIDragPanelContents>();
+			g.AddComponent<UIButtonMessage>().functionName = "OnSelectItem";
+			return g;
+		}
+
+		static GameObject OwnRobotListItem()
+		{
+			GameObject g = ListItem("OwnRobotListItem");
+			UI.Add<UIOwnRobotListItem>(g, r =>
+			{
+				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rIcon = UI.Sprite("Icon", g);
+				r.m_rNickname = UI.Label("Nickname", g);
+				r.m_rReinforce = UI.Label("Reinforce", g);
+			});
+			return g;
+		}
+
+		static GameObject OwnPaintListItem()
+		{
+			GameObject g = ListItem("OwnPaintListItem");
+			UI.Add<UIOwnPaintListItem>(g, r =>
+			{
+				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rPaint = UI.Sprite("Paint", g);
+			});
+			return g;
+		}
+
+		static GameObject ReinforceListItem()
+		{
+			GameObject g = ListItem("ReinforceListItem");
+			UI.Add<UIReinforceListItem>(g, r =>
+			{
+				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rIcon = UI.Sprite("Icon", g);
+				r.m_rNickname = UI.Label("Nickname", g);
+				r.m_rReinforce = UI.Label("Reinforce", g);
+				r.m_rSilver = UI.Label("Silver", g);
+				r.m_rBuy = UI.ImageButton("Buy", g, g, "OnBuyItem", "Buy");
+			});
+			return g;
+		}
+
+		static GameObject RankListItem()
+		{
+			GameObject g = Engine.Prefab("RankListItem");
+			g.layer = UI.Layer;
+			g.AddComponent<UIDragPanelContents>();
+			UI.Add<UIRankListItem>(g, r =>
+			{
+				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rIcon = UI.Sprite("Icon", g);
+				r.m_rRank = UI.Label("Rank", g);
+				r.m_rNickname = UI.Label("Nickname", g);
+				r.m_rScore = UI.Label("Score", g);
+			});
+			return g;
+		}
+
+		/// <summary>Objects/Robot/NAME: a robot prefab by its table name, or a paint texture by its paint name.</summary>
+		static UnityEngine.Object RobotAsset(string strPath)
+		{
+			string strName = strPath.Substring(strPath.LastIndexOf('/') + 1);
+			foreach (RobotRecord r in Singleton<TableSystem>.Ref.RobotTable.Values)
+				if (r.m_strName == strName) return Robot(r);
+			return new Texture { name = strName };
+		}
+
+		/// <summary>
+		/// A robot: GObject with its table id, PhotonView, Rigidbody, body collider, an Animation clip for
+		/// each of its AnimationTable rows (30 frames a second), limbs named by its RobotTable columns
+		/// (trigger colliders), HealthBar, ATTACH_HAND_PARTS_01 and Waist. Its own type matters only where
+		/// it is not Photon-instantiated (the shop's preview), which takes no game components.
+		/// </summary>
+		static GameObject Robot(RobotRecord r)
+		{
+			GameObject g = Engine.Prefab(r.m_strName);
+			GObject o = g.AddComponent<GObject>();
+			o.m_iTableId = r.m_iId;
+			o.m_eType = GObjectType.GOT_CAMERA;
+			g.AddComponent<PhotonView>();
+			g.AddComponent<Rigidbody>();
+			BoxCollider rBody = g.AddComponent<BoxCollider>();
+			rBody.center = new Vector3(0, 1, 0);
+			rBody.size = new Vector3(1, 2, 1);
+			g.AddComponent<MeshRenderer>();
+			Animation rAnimation = g.AddComponent<Animation>();
+			foreach (KeyValuePair<string, AnimationRecord> p in Singleton<TableSystem>.Ref.AnimationTable[r.m_iId])
+				rAnimation.AddClip(new AnimationClip { name = p.Key, length = Math.Max(1, p.Value.m_iEndFrame - p.Value.m_iStartFrame) / 30f, wrapMode = p.Value.m_bLoop ? WrapMode.Loop : WrapMode.Default }, p.Key);
+			foreach (string strLimb in new[] { r.m_strRHand, r.m_strLHand, r.m_strRFoot, r.m_strLFoot, r.m_strHead, r.m_strMouth })
+			{
+				BoxCollider c = UI.Node(strLimb, g).AddComponent<BoxCollider>();
+				c.size = new Vector3(0.4f, 0.4f, 0.4f);
+				c.isTrigger = true;
+				c.transform.localPosition = new Vector3(0, 1, 0.6f);
+			}
+			UI.Node("HealthBar", g).transform.localPosition = new Vector3(0, 2.5f, 0);
+			UI.Node("ATTACH_HAND_PARTS_01", g).transform.localPosition = new Vector3(0.5f, 1, 0.5f);
+			UI.Node("Waist", g).transform.localPosition = new Vector3(0, 1, 0);
+			return g;
+		}
+	}
+}

@@ -1,0 +1,20 @@
+// The start: boots the game at scene 0, then reads one command a line from standard input and prints
+// what the screen shows that changed after each.
+using System;
+
+namespace Example
+{
+	public static class Program
+	{
+		public static void Main()
+		{
+			foreach (string s in Launcher.Boot()) Console.WriteLine(s);
+			string strLine;
+			while ((strLine = Console.ReadLine()) != null)
+			{
+				if (strLine.Trim() == "quit") break;
+				foreach (string s in Launcher.Run(strLine)) Console.WriteLine(s);
+			}
+		}
+	}
+}
