@@ -80,10 +80,14 @@ namespace Example
 
 		/// <summary>The object a user means by NAME: one whose path ends with it, or the touchable one
 		/// that holds a label showing that text.</summary>
+		/// <summary>NAME#N means the N-th of the objects that NAME fits.</summary>
 		public static GameObject Find(string strName)
 		{
-			GameObject g = Visible().FirstOrDefault(o => ("/" + Path(o)).EndsWith("/" + strName, StringComparison.Ordinal) && UICamera.Reaches(o) && o.GetComponent<Collider>() != null)
-				?? Visible().FirstOrDefault(o => ("/" + Path(o)).EndsWith("/" + strName, StringComparison.Ordinal));
+			int iHash = strName.LastIndexOf('#'), iNth = 1;
+			if (iHash > 0 && int.TryParse(strName.Substring(iHash + 1), out iNth)) strName = strName.Substring(0, iHash);
+			else iNth = 1;
+			GameObject[] rFits = Visible().Where(o => ("/" + Path(o)).EndsWith("/" + strName, StringComparison.Ordinal)).ToArray();
+			GameObject g = rFits.Where(o => o.GetComponent<Collider>() != null).Concat(rFits.Where(o => o.GetComponent<Collider>() == null)).Skip(iNth - 1).FirstOrDefault();
 			if (g != null) return g;
 			foreach (UILabel l in Visible().Select(o => o.GetComponent<UILabel>()).Where(l => l != null && l.text == strName))
 				for (Transform t = l.transform; t != null; t = t.parent)
@@ -141,7 +145,7 @@ namespace Example
 			else Engine.Print("peer join NICK ROBOT | peer leave NICK");
 		}
 
-		/// <summary>Prints every visible label under NAME, and sliders as percents.</summary>
+		/// <summary>Prints every visible label under NAME, sprites by name, and sliders as percents.</summary>
 		static void Show(string strName)
 		{
 			GameObject g = Find(strName);
@@ -150,7 +154,9 @@ namespace Example
 			{
 				UILabel l = t.GetComponent<UILabel>();
 				UISlider s = t.GetComponent<UISlider>();
+				UISprite p = t.GetComponent<UISprite>();
 				if (l != null) Engine.Print(Path(t.gameObject) + ": " + l.text);
+				if (p != null && p.spriteName.Length > 0) Engine.Print(Path(t.gameObject) + ": [" + p.spriteName + "]");
 				if (s != null) Engine.Print(Path(t.gameObject) + ": " + Mathf.RoundToInt(s.sliderValue * 100) + "%");
 			}
 		}

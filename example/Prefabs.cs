@@ -34,7 +34,7 @@ namespace Example
 			GameObject g = ListItem("OwnRobotListItem");
 			UI.Add<UIOwnRobotListItem>(g, r =>
 			{
-				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rBg = UI.Background(g);
 				r.m_rIcon = UI.Sprite("Icon", g);
 				r.m_rNickname = UI.Label("Nickname", g);
 				r.m_rReinforce = UI.Label("Reinforce", g);
@@ -47,7 +47,7 @@ namespace Example
 			GameObject g = ListItem("OwnPaintListItem");
 			UI.Add<UIOwnPaintListItem>(g, r =>
 			{
-				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rBg = UI.Background(g);
 				r.m_rPaint = UI.Sprite("Paint", g);
 			});
 			return g;
@@ -58,7 +58,7 @@ namespace Example
 			GameObject g = ListItem("ReinforceListItem");
 			UI.Add<UIReinforceListItem>(g, r =>
 			{
-				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rBg = UI.Background(g);
 				r.m_rIcon = UI.Sprite("Icon", g);
 				r.m_rNickname = UI.Label("Nickname", g);
 				r.m_rReinforce = UI.Label("Reinforce", g);
@@ -75,7 +75,7 @@ namespace Example
 			g.AddComponent<UIDragPanelContents>();
 			UI.Add<UIRankListItem>(g, r =>
 			{
-				r.m_rBg = UI.Sprite("Bg", g);
+				r.m_rBg = UI.Background(g);
 				r.m_rIcon = UI.Sprite("Icon", g);
 				r.m_rRank = UI.Label("Rank", g);
 				r.m_rNickname = UI.Label("Nickname", g);

@@ -132,7 +132,7 @@ namespace Example
 				{
 					r.m_iRobotTid = iRobot;
 					r.m_rScrollList = rList;
-					r.m_rBg = UI.Sprite("Bg", rItem);
+					r.m_rBg = UI.Background(rItem);
 					r.m_rIcon = UI.Sprite("Icon", rItem);
 					r.m_rNickname = UI.Label("Nickname", rItem);
 					r.m_rGold = UI.Label("Gold", rItem);
@@ -154,7 +154,7 @@ namespace Example
 						p.m_iRobotTid = iR;
 						p.m_iPaintTid = iP;
 						p.m_rScrollList = rPaintList;
-						p.m_rBg = UI.Sprite("Bg", rItem);
+						p.m_rBg = UI.Background(rItem);
 						p.m_rIcon = UI.Sprite("Icon", rItem);
 						p.m_rNickname = UI.Label("Nickname", rItem);
 						p.m_rPaint = UI.Sprite("Paint", rItem);

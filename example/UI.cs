@@ -41,10 +41,15 @@ namespace Example
 			return l;
 		}
 
-		public static UISlicedSprite Sprite(string strName, GameObject rParent)
+		public static UISlicedSprite Sprite(string strName, GameObject rParent, string strSprite = "")
 		{
-			return Node(strName, rParent).AddComponent<UISlicedSprite>();
+			UISlicedSprite s = Node(strName, rParent).AddComponent<UISlicedSprite>();
+			s.spriteName = strSprite;
+			return s;
 		}
+
+		/// <summary>A list item's background, white until it is selected.</summary>
+		public static UISlicedSprite Background(GameObject rParent) { return Sprite("Bg", rParent, "ListItemBG_White"); }
 
 		/// <summary>A touchable widget: a collider and a button message sending fn to target.</summary>
 		public static GameObject Button(string strName, GameObject rParent, GameObject rTarget, string strFunction, string strCaption = null)

@@ -33,7 +33,7 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			Assert.Empty(Debug.Errors);
+			Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));
 			File.Delete(m_strPrefs);
 		}
 	}

@@ -208,8 +208,9 @@ namespace UnityEngine
 		bool m_bPlaying;
 		float m_fStarted;
 		public bool isPlaying { get { return m_bPlaying && (loop || clip == null || Time.time - m_fStarted < clip.length); } }
-		public void Play() { m_bPlaying = true; m_fStarted = Time.time; }
-		public void Stop() { m_bPlaying = false; }
+		/// <summary>Music (a looping source) says when it starts and stops.</summary>
+		public void Play() { if (loop && !m_bPlaying) Engine.Print("music: plays " + (clip == null ? "nothing" : clip.name)); m_bPlaying = true; m_fStarted = Time.time; }
+		public void Stop() { if (loop && m_bPlaying) Engine.Print("music: stops"); m_bPlaying = false; }
 		public void Pause() { m_bPlaying = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float v) { }
