@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 
 namespace UnityEngine
@@ -99,10 +100,9 @@ namespace UnityEngine
 		public void AddField(string strName, int iValue) { AddField(strName, iValue.ToString()); }
 	}
 
-	/// <summary>Posts the form for real; the standard http_proxy variable is honoured.</summary>
+	/// <summary>Posts the form for real; the standard http_proxy variable, read at each request, is honoured.</summary>
 	public class WWW
 	{
-		static readonly HttpClient s_rClient = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly System.Threading.Tasks.Task m_rTask;
 		public string text = string.Empty, error;
 		public string url;
@@ -113,15 +113,21 @@ namespace UnityEngine
 		}
 		async System.Threading.Tasks.Task Post(string strUrl, WWWForm rForm)
 		{
+			string strProxy = Environment.GetEnvironmentVariable("http_proxy");
+			HttpClientHandler rHandler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(strProxy), Proxy = string.IsNullOrEmpty(strProxy) ? null : new WebProxy(strProxy) };
 			try
 			{
-				HttpResponseMessage r = await s_rClient.PostAsync(strUrl, new FormUrlEncodedContent(rForm.m_rFields)).ConfigureAwait(false);
+				using HttpClient rClient = new HttpClient(rHandler) { Timeout = TimeSpan.FromSeconds(10) };
+				HttpResponseMessage r = await rClient.PostAsync(strUrl, new FormUrlEncodedContent(rForm.m_rFields)).ConfigureAwait(false);
 				string s = await r.Content.ReadAsStringAsync().ConfigureAwait(false);
 				if (r.IsSuccessStatusCode) text = s; else error = ((int)r.StatusCode).ToString() + " " + r.ReasonPhrase;
 			}
 			catch (Exception e) { error = e.Message; }
 		}
 		public bool isDone { get { return m_rTask.IsCompleted; } }
+		/// <summary>The start's frames run faster than real time, so a coroutine that yields the request
+		/// waits for its answer (or its 10 s timeout) and goes on in the next frame.</summary>
+		internal bool Wait() { return m_rTask.Wait(TimeSpan.FromSeconds(11)); }
 	}
 
 	/// <summary>The Android bridge: the only Java class the scripts reach is the player activity, whose

@@ -136,7 +136,7 @@ namespace UnityEngine
 		{
 			if (c.m_rWaitFor is WaitForSeconds) return Time.time >= c.m_fWaitUntil;
 			if (c.m_rWaitFor is Coroutine) return ((Coroutine)c.m_rWaitFor).m_bDone;
-			if (c.m_rWaitFor is WWW) return ((WWW)c.m_rWaitFor).isDone;
+			if (c.m_rWaitFor is WWW) return ((WWW)c.m_rWaitFor).Wait();
 			return true;
 		}
 
