@@ -145,13 +145,26 @@ namespace Example
 			else Engine.Print("peer join NICK ROBOT | peer leave NICK");
 		}
 
-		/// <summary>Prints every visible label under NAME, sprites by name, and sliders as percents.</summary>
+		/// <summary>A robot, item or building as a user sees it: where it is, its health and what it does.</summary>
+		static string Describe(GObject o)
+		{
+			CompHealth h = o.GetComponent<CompHealth>(CompType.CT_HEALTH);
+			CompFSM f = o.GetComponent<CompFSM>(CompType.CT_FSM);
+			CompAnimation a = o.GetComponent<CompAnimation>(CompType.CT_ANIMATION);
+			Vector3 p = o.transform.position;
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1} at ({2:F1}, {3:F1}, {4:F1}){5}{6}{7}", o.Type, o.name, p.x, p.y, p.z,
+				h != null ? " hp " + Mathf.CeilToInt(h.Health) : "", f != null && f.CurState != null ? " " + f.CurState.GetType().Name : "", a != null ? " " + a.AnimName : "");
+		}
+
+		/// <summary>Prints every visible label under NAME, sprites by name, sliders as percents, and robots, items and buildings.</summary>
 		static void Show(string strName)
 		{
 			GameObject g = Find(strName);
 			if (g == null) { Engine.Print("not on screen: " + strName); return; }
 			foreach (Transform t in g.GetComponentsInChildren<Transform>())
 			{
+				GObject o = t.GetComponent<GObject>();
+				if (o != null && o.Type != GObjectType.GOT_CAMERA && o.Type != GObjectType.GOT_FX) Engine.Print(Describe(o));
 				UILabel l = t.GetComponent<UILabel>();
 				UISlider s = t.GetComponent<UISlider>();
 				UISprite p = t.GetComponent<UISprite>();

@@ -12,6 +12,7 @@ namespace Example
 		{
 			Engine.Scenes[0] = Splash;
 			Engine.Scenes[1] = Lobby;
+			Arena.Register();
 		}
 
 		static void Splash()

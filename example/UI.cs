@@ -29,7 +29,7 @@ namespace Example
 		public static GameObject Panel(string strName, GameObject rParent, bool bActive = true)
 		{
 			GameObject g = Node(strName, rParent, bActive);
-			if (rParent == null) g.layer = Layer;
+			g.layer = Layer;
 			g.AddComponent<UIPanel>();
 			return g;
 		}

@@ -61,7 +61,18 @@ public class CompCombatText : CompBase
 
     public void Display(object rObject)
     {
-        
+        if (rObject == null)
+        {
+            return;
+        }
+
+        // { assaulter view id, assaulted view id, text }, passed on as the RPC's arguments.
+        object[] rData = (object[])rObject;
+
+        if (m_rOwner.PhotonView.isMine == true)
+        {
+            m_rOwner.PhotonView.RPC("Display", PhotonTargets.AllBuffered, rData);
+        }
     }
 
     [RPC]

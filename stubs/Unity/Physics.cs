@@ -133,10 +133,11 @@ namespace UnityEngine
 			return Colliders.ToArray().Where(c => c.Active && (iMask & (1 << c.gameObject.layer)) != 0);
 		}
 
+		/// <summary>The solid colliders that a body may collide with: not its own, nor on an ignored layer.</summary>
 		internal static IEnumerable<Collider> Solid(Collider rBody)
 		{
-			Transform rRoot = rBody.transform.root;
-			return Colliders.ToArray().Where(c => c.Active && !c.isTrigger && c.transform.root != rRoot && !GetIgnoreLayerCollision(c.gameObject.layer, rBody.gameObject.layer));
+			Rigidbody rOwn = rBody.attachedRigidbody;
+			return Colliders.ToArray().Where(c => c.Active && !c.isTrigger && c.attachedRigidbody != rOwn && !GetIgnoreLayerCollision(c.gameObject.layer, rBody.gameObject.layer));
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float fDistance, int iMask)
@@ -209,7 +210,7 @@ namespace UnityEngine
 				{
 					Collider a = rActive[i], b = rActive[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
-					if (a.transform.root == b.transform.root || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
+					if (a.attachedRigidbody == b.attachedRigidbody || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
 					if (a.bounds.Intersects(b.bounds)) rNow.Add(Tuple.Create(a, b));
 				}
 			foreach (Tuple<Collider, Collider> p in rNow)
