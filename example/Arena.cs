@@ -63,13 +63,15 @@ namespace Example
 				s.pressFunctionName = "OnRun";
 				s.releaseFunctionName = "OnStand";
 			});
-			UI.Button("Jump", rUI, null, "OnJump", "Jump");
-			UI.Button("Punch", rUI, null, "OnPunch", "Punch");
-			UI.Button("Kick", rUI, null, "OnKick", "Kick");
+			// The buttons sit at the screen's right and top edges, leaving the middle to camera drags.
+			UI.Button("Jump", rUI, null, "OnJump", "Jump").transform.localPosition = new Vector3(400, -260, 0);
+			UI.Button("Punch", rUI, null, "OnPunch", "Punch").transform.localPosition = new Vector3(400, -200, 0);
+			UI.Button("Kick", rUI, null, "OnKick", "Kick").transform.localPosition = new Vector3(400, -140, 0);
 			GameObject rGuard = UI.Button("Guard", rUI, null, "OnGuardStart", "Guard");
+			rGuard.transform.localPosition = new Vector3(400, -80, 0);
 			rGuard.GetComponent<UIButtonMessage>().trigger = UIButtonMessage.Trigger.OnPress;
 			UI.Add<UIButtonMessage>(rGuard, m => { m.functionName = "OnGuardEnd"; m.trigger = UIButtonMessage.Trigger.OnRelease; });
-			UI.Button("Pause", rUI, rGame.gameObject, "DisplayPauseMenu", "Pause");
+			UI.Button("Pause", rUI, rGame.gameObject, "DisplayPauseMenu", "Pause").transform.localPosition = new Vector3(400, 280, 0);
 		}
 
 		static void Panels(GameObject rUI, Game rGame, bool bVillage)

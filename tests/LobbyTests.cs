@@ -8,20 +8,6 @@ namespace Game.Tests
 {
 	public class LobbyTests : GameTest
 	{
-		/// <summary>Boots on a save that owns the given robots (paints 0 and 2 for robot 1).</summary>
-		void BootOwning(int iGold, int iSilver, params int[] rRobots)
-		{
-			Boot();
-			foreach (int i in rRobots) Singleton<GameData>.Ref.GetRVar.Add(i, new RVar());
-			if (rRobots.Contains(1)) Singleton<GameData>.Ref.GetRVar[1].PaintList.Add(2);
-			Var("ROBOT").Val = rRobots.Length > 0 ? rRobots[0].ToString() : "-1";
-			Var("PAINT").Val = rRobots.Length > 0 ? "0" : "-1";
-			Var("GOLD").Val = iGold.ToString();
-			Var("SILVER").Val = iSilver.ToString();
-			Singleton<GameData>.Ref.Save();
-			Boot();
-		}
-
 		[Fact]
 		public void BattlePanel_ListsOwnedRobotsAndStoresChoices()
 		{

@@ -300,6 +300,9 @@ namespace UnityEngine
 			if (v == null) return null;
 			object r;
 			if (v is Object) return rMap.TryGetValue(v, out r) ? r : v;
+			// A stand-in's own state (an AnimationState, say) belongs to the clone alone.
+			if (bDeep && v.GetType().IsClass && v.GetType().Assembly == typeof(Engine).Assembly)
+				return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 			if (v is Array && ((Array)v).Rank == 1)
 			{
 				Array a = (Array)((Array)v).Clone();

@@ -11,7 +11,9 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledTime, timeScale = 1, realtimeSinceStartup;
+		public static float time, unscaledTime, timeScale = 1, realtimeSinceStartup;
+		/// <summary>The frame's scaled time; inside FixedUpdate, the fixed step, as in Unity.</summary>
+		public static float deltaTime { get { return m_bInFixed ? fixedDeltaTime : m_fDelta; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
 		internal static float m_fLevelLoadTime, m_fDelta;
@@ -20,7 +22,6 @@ namespace UnityEngine
 		internal static void Advance(float dt)
 		{
 			m_fDelta = dt * timeScale;
-			deltaTime = m_fDelta;
 			time += m_fDelta;
 			unscaledTime += dt;
 			realtimeSinceStartup += dt;
