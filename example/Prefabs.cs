@@ -54,15 +54,19 @@ namespace Example
 			return g;
 		}
 
-		/// <summary>An item: swung ones carry a weapon trail, fired ones a SpawnPoint for their ammo.</summary>
+		/// <summary>An item, resting where it lies until thrown: swung ones carry a weapon trail and report
+		/// their hits, fired ones have a SpawnPoint for their ammo.</summary>
 		static GameObject Item(int iId)
 		{
 			GameObject g = Networked("I" + iId.ToString("00"), iId);
+			Rigidbody r = g.GetComponent<Rigidbody>();
+			r.isKinematic = true;
+			r.useGravity = false;
 			BoxCollider c = g.AddComponent<BoxCollider>();
 			c.size = new Vector3(0.3f, 0.3f, 1f);
-			c.enabled = false;
+			c.isTrigger = true;
 			CompItem.ItemType eType = Singleton<TableSystem>.Ref.ItemTable[iId].m_eType;
-			if (eType == CompItem.ItemType.PHYSICAL) g.AddComponent<Swoosh>();
+			if (eType == CompItem.ItemType.PHYSICAL) { g.AddComponent<Swoosh>(); g.AddComponent<TriggerSender>(); }
 			if (eType == CompItem.ItemType.LAUNCH) UI.Node("SpawnPoint", g).transform.localPosition = new Vector3(0, 0, 0.6f);
 			return g;
 		}

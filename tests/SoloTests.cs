@@ -139,6 +139,15 @@ namespace Game.Tests
 
 		static void Send(string strMessage, GObject rTo, object rArg) { Singleton<MessageSystem>.Ref.SendMessage(strMessage, rTo.Id, rTo.Id, rArg); }
 
+		/// <summary>An item as the game drops one, in front of the player.</summary>
+		static GameObject DropItem(int iItem, int iQuantity = 1)
+		{
+			return PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iItem].m_strName,
+				Player.transform.position + Player.transform.forward * 0.5f + Vector3.up * 0.3f, Quaternion.identity, 0, new object[] { GObjectType.GOT_ITEM, -1, int.MaxValue, iQuantity });
+		}
+
+		static GObject[] Loose(GObjectType eType) { return Object.FindObjectsOfType(typeof(GObject)).Cast<GObject>().Where(o => o.Type == eType).ToArray(); }
+
 		/// <summary>A hit as CompPhysics reports it: the assaulter strikes the target's body.</summary>
 		static void Strike(GObject rAssaulter, GObject rTarget)
 		{
@@ -217,6 +226,198 @@ namespace Game.Tests
 			Assert.True(Player.transform.position.z > a.z + 1f && Player.transform.position.x < a.x + 0.1f);
 			Run("wait 1");
 			Assert.True(Vector3.Distance(Player.transform.position, c) < 0.3f);
+		}
+	
+		[Fact]
+		public void Wave_ClearedNpcDropsItemReturnsToPoolAndNextWaveIsSaved()
+		{
+			StartSolo();
+			Run("wait 5");
+			GObject rNpc = Npcs[0];
+			for (int i = 0; i < 60 && Hp(rNpc) > 0; ++i) { Strike(Player, rNpc); Run("wait 0.05"); }
+			Run("wait 0.5");
+			Assert.Equal(StateDestroy.Ref, State(rNpc));
+			List<string> rScreen = Run("wait 3");
+			Assert.False(rNpc.gameObject.activeSelf);
+			Assert.Equal("1", Var("WAVE").Val);
+			GObject rDrop = Assert.Single(Loose(GObjectType.GOT_ITEM));
+			Assert.Equal(17, rDrop.TableId);
+			Assert.Equal(10, rDrop.GetComponent<CompItem>(CompType.CT_ITEM).Quantity);
+			Assert.Contains("Text: Wave 2", rScreen.Concat(Run("wait 1.5")));
+			Run("wait 2.5");
+			Assert.Contains(rNpc, Npcs);
+			Assert.True(rNpc.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void Items_EachConsumedOnPickupWithItsNotice()
+		{
+			StartSolo();
+			CompRobot rRobot = Player.GetComponent<CompRobot>(CompType.CT_ROBOT);
+			Send("CompHealth.Damage", Player, 900f);
+			string[] rNotices = { "Speed Up", "Gauge +200", "Gauge +300", "Gauge +400", "Power Up", "Power&Armor Up", "Armor Up", "Spanner x5" };
+			for (int i = 10; i <= 17; ++i)
+			{
+				DropItem(i, 5);
+				Assert.Contains("Text: " + rNotices[i - 10], Run("wait 0.2", "tap Punch", "wait 1"));
+			}
+			Assert.Equal(2.5f * 4f / 3f, rRobot.MoveSpeed, 3);
+			Assert.Equal(100 + 200 + 300 + 400, Hp(Player));
+			Assert.Equal(120f, rRobot.Power);
+			Assert.Equal(40f, rRobot.Armor);
+			Assert.Equal("1005", Var("SILVER").Val);
+			Boot();
+			Assert.Equal("1005", Var("SILVER").Val);
+		}
+
+		[Fact]
+		public void Items_SwungHitsWithItsPowerAndKickDropsIt()
+		{
+			StartSolo();
+			DropItem(3);
+			Run("wait 0.2", "tap Punch", "wait 1");
+			GObject rItem = Player.GetComponent<CompEquipment>(CompType.CT_EQUIPMENT).Item;
+			Assert.Equal(3, rItem.TableId);
+			GObject rNpc = null;
+			float fDamage = 0;
+			bool bTrail = false;
+			for (int i = 0; i < 6 && fDamage == 0; ++i)
+			{
+				rNpc = CloseInOnNpc();
+				float fHp = Hp(rNpc);
+				Run("tap Punch", "wait 0.3");
+				bTrail = rItem.GetComponent<Swoosh>().Emit;
+				Run("wait 0.4");
+				fDamage = fHp - Hp(rNpc);
+			}
+			Assert.InRange(fDamage, 120 - 10 - 20, 120 - 20);
+			Assert.True(bTrail);
+			Assert.False(rItem.GetComponent<Swoosh>().Emit);
+
+			Run("tap Kick", "wait 0.2");
+			Assert.Null(Player.GetComponent<CompEquipment>(CompType.CT_EQUIPMENT).Item);
+			Assert.True(rItem.transform.position.y > 1f);
+			Run("wait 1.5");
+			Assert.InRange(rItem.transform.position.y, 0.25f, 0.35f);
+		}
+
+		[Fact]
+		public void Items_FiredAmmoFliesHitsAndCountsDownWithReload()
+		{
+			StartSolo();
+			DropItem(8);
+			Run("wait 0.2", "tap Punch", "wait 1");
+			GObject rNpc = CloseInOnNpc();
+			float fHp = Hp(rNpc);
+			List<string> rScreen = Run("tap Punch", "wait 0.3");
+			Assert.Contains("shown: ReloadBar", rScreen);
+			Assert.Contains("Text: Ammo 4", rScreen);
+			Run("wait 1.5");
+			Assert.Empty(Loose(GObjectType.GOT_AMMO));
+			Assert.InRange(fHp - Hp(rNpc), 120 - 10 - 20, 120 - 20);
+		}
+
+		[Fact]
+		public void Launch_RefusedWhileReloadingAndWhenEmpty()
+		{
+			StartSolo();
+			DropItem(6);
+			Run("wait 0.2", "tap Punch", "wait 1");
+			GObject rItem = Player.GetComponent<CompEquipment>(CompType.CT_EQUIPMENT).Item;
+			GameObject rReloadBar = Singleton<PlayerData>.Ref.Game.m_rReloadBar;
+			Send("CompItem.Launch", rItem, null);
+			Send("CompItem.Launch", rItem, null);
+			Assert.Single(Loose(GObjectType.GOT_AMMO));
+			for (int i = 0; i < 5; ++i) { Run("wait 1.1"); Send("CompItem.Launch", rItem, null); }
+			Assert.Equal("Ammo 0", rReloadBar.GetComponent<UIReloadBar>().m_rText.text);
+			Run("wait 1.1");
+			Send("CompItem.Launch", rItem, null);
+			Assert.False(rReloadBar.activeSelf);
+		}
+
+		[Fact]
+		public void Item_LooseOneExpiresAfterFifteenSeconds()
+		{
+			StartSolo();
+			GameObject rItem = DropItem(0);
+			Run("wait 14.5");
+			Assert.True(rItem != null);
+			Run("wait 1");
+			Assert.True(rItem == null);
+		}
+
+		[Fact]
+		public void Npc_StateFollowsItsTriggersAndCheckTarget()
+		{
+			StartSolo();
+			Run("wait 6");
+			GObject rNpc = Npcs[0];
+			CompCombat rCombat = rNpc.GetComponent<CompCombat>(CompType.CT_COMBAT);
+			Player.transform.position = rNpc.transform.position + new Vector3(0, 0, 30);
+			Run("wait 0.2");
+			Assert.Null(rCombat.TargetList[0]);
+			Assert.Equal(StateRun.Ref, State(rNpc));
+
+			Player.transform.position = rNpc.transform.position + new Vector3(0, 0, 5);
+			Run("wait 0.2");
+			Assert.Equal(Player, rCombat.TargetList[0]);
+			Assert.Equal(StateChase.Ref, State(rNpc));
+
+			Player.transform.position = rNpc.transform.position + new Vector3(0, 0, 1.2f);
+			Send("CompCombat.CheckTarget", rNpc, null);
+			Run("wait 0.05");
+			Assert.Equal(StateAssault.Ref, State(rNpc));
+
+			Player.transform.position = rNpc.transform.position + new Vector3(0, 0, 5);
+			Send("CompCombat.CheckTarget", rNpc, null);
+			Run("wait 0.05");
+			Assert.Equal(StateChase.Ref, State(rNpc));
+		}
+
+		[Fact]
+		public void Npc_LodPercentsDecideAssaultedKnockDownAndDodge()
+		{
+			StartSolo();
+			Run("wait 6");
+			GObject rNpc = Npcs[0];
+			Send("CompAnimation.CrossFade", Player, "Punch01");
+			Strike(Player, rNpc);
+			Run("wait 0.05");
+			Assert.Equal(StateAssaulted.Ref, State(rNpc));
+
+			Run("wait 2");
+			Singleton<TableSystem>.Ref.LodTable[0].m_fAssaultedPercent = 0;
+			Send("CompAnimation.CrossFade", Player, "Punch01");
+			Strike(Player, rNpc);
+			Run("wait 0.05");
+			Assert.NotEqual(StateAssaulted.Ref, State(rNpc));
+
+			Send("CompAnimation.CrossFade", Player, "Punch03");
+			Strike(Player, rNpc);
+			Run("wait 0.05");
+			Assert.Equal(StateKnockOut.Ref, State(rNpc));
+			for (int i = 0; i < 100 && State(rNpc) != StateStand.Ref && State(rNpc) != StateChase.Ref; ++i) Run("wait 0.1");
+			Assert.NotEqual(StateKnockOut.Ref, State(rNpc));
+
+			Singleton<TableSystem>.Ref.LodTable[0].m_fDodgePercent = 100;
+			Player.transform.position = rNpc.transform.position + rNpc.transform.forward * 1.2f;
+			bool bDodged = false;
+			for (int i = 0; i < 100 && !bDodged; ++i) { Run("wait 0.1"); bDodged = State(rNpc) == StateDodge.Ref; }
+			Assert.True(bDodged);
+		}
+
+		[Fact]
+		public void Death_YouLoseThenLobby()
+		{
+			StartSolo();
+			Run("wait 5");
+			GObject rNpc = Npcs[0];
+			for (int i = 0; i < 80 && Hp(Player) > 0; ++i) { Strike(rNpc, Player); Run("wait 0.05"); }
+			Run("wait 0.5");
+			Assert.Equal(StateDestroy.Ref, State(Player));
+			Assert.Contains("Text: You Lose", Run("wait 4"));
+			Run("wait 3.5");
+			Assert.Equal(1, Application.loadedLevel);
 		}
 	}
 }
