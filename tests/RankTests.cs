@@ -86,5 +86,44 @@ namespace Game.Tests
 
 			Assert.Empty(Board());
 		}
+	
+		string Totals(int iMode) { return Post("select=get&mode=" + iMode + "&id=x"); }
+
+		[Fact]
+		public void Posting_LeavingSoloPostsTheReachedWave()
+		{
+			BootOwning(0, 0, 0);
+			Var("WAVE").Val = "4";
+			Singleton<GameData>.Ref.Save();
+			Boot();
+			Run("tap Solo", "tap Play", "wait 1", "tap Pause", "tap End", "wait 1");
+			Assert.Equal(1, Application.loadedLevel);
+			Assert.Equal("1?" + SystemInfo.deviceUniqueIdentifier + "?Guest Pilot?0?0?5?0&", Totals(0));
+		}
+
+		[Fact]
+		public void Posting_DestructionTotalsOf20And50AddRewardRobotsOnce()
+		{
+			BootOwning(0, 0, 0);
+			Run("tap Solo", "tap Play", "wait 1");
+			MonoBehaviour rGame = Singleton<PlayerData>.Ref.Game;
+			Singleton<PlayerData>.Ref.VersusType = VersusType.VT_DESTRUCTION_1VS1;
+			Post("select=post&mode=2&id=" + SystemInfo.deviceUniqueIdentifier + "&name=Guest Pilot&score=18&robot=0");
+
+			rGame.StartCoroutine("PostScore", 1);
+			Assert.DoesNotContain(12, Singleton<GameData>.Ref.GetRVar.Keys);
+			rGame.StartCoroutine("PostScore", 1);
+			Assert.Contains("Text: Blaze Added", Run("wait 0.1"));
+			Assert.Equal(new[] { 0, 1, 2, 3 }, Singleton<GameData>.Ref.GetRVar[12].PaintList);
+			rGame.StartCoroutine("PostScore", 1);
+			Assert.DoesNotContain("Text: Blaze Added", Run("wait 3"));
+
+			Post("select=post&mode=2&id=" + SystemInfo.deviceUniqueIdentifier + "&name=Guest Pilot&score=28&robot=0");
+			rGame.StartCoroutine("PostScore", 1);
+			Assert.Contains("Text: Thunder Added", Run("wait 0.1"));
+			Boot();
+			Assert.Contains(12, Singleton<GameData>.Ref.GetRVar.Keys);
+			Assert.Contains(13, Singleton<GameData>.Ref.GetRVar.Keys);
+		}
 	}
 }
