@@ -43,6 +43,8 @@ namespace Example
 			rCamera.AddComponent<CompCamera>();
 
 			// The UI root stands far from the play area, as NGUI's does, so its colliders touch no robot.
+			if (bVillage) Buildings(rRoot);
+
 			GameObject rUI = UI.Panel("UI", rRoot);
 			rUI.transform.position = new Vector3(0, 5000, 0);
 			UI.UICamera(rUI);
@@ -50,6 +52,28 @@ namespace Example
 			Panels(rUI, rGame, bVillage);
 			rGame.m_rLoading = UI.Panel("Loading", rUI);
 			rRoot.SetActive(true);
+		}
+
+		/// <summary>Building group 0: each team's landmark behind its spawn points, and a plain building
+		/// in the middle; scene objects with their own view ids.</summary>
+		static void Buildings(GameObject rRoot)
+		{
+			string[] rNames = { "LM00", "LM01", "B00" };
+			Vector3[] rPositions = { new Vector3(0, 0, -12), new Vector3(0, 0, 12), new Vector3(6, 0, 0) };
+			for (int i = 0; i < 3; ++i)
+			{
+				GameObject g = UI.Node(rNames[i], rRoot);
+				g.transform.position = rPositions[i];
+				g.layer = LayerMask.NameToLayer("Building");
+				int iTableId = i;
+				UI.Add<GObject>(g, o => { o.m_iTableId = iTableId; o.m_eType = GObjectType.GOT_BUILDING; });
+				UI.Add<PhotonView>(g, v => { v.viewID = 900 + i; v.isSceneView = true; });
+				BoxCollider c = g.AddComponent<BoxCollider>();
+				c.center = new Vector3(0, 1.5f, 0);
+				c.size = new Vector3(3, 3, 3);
+				g.AddComponent<MeshFilter>().sharedMesh.bounds = new Bounds(new Vector3(0, 1.5f, 0), new Vector3(3, 3, 3));
+				g.AddComponent<MeshRenderer>().sharedMaterial.shader = Shader.Find("Diffuse");
+			}
 		}
 
 		static void Controls(GameObject rUI, Game rGame)

@@ -129,6 +129,7 @@ namespace Example
 		{
 			GameObject g = Engine.Prefab("ScoreListItem");
 			g.layer = UI.Layer;
+			g.AddComponent<UIDragPanelContents>();
 			UI.Add<UIScoreListItem>(g, r =>
 			{
 				r.m_rBg = UI.Background(g);

@@ -15,6 +15,12 @@ namespace Game.Tests
 	{
 		protected readonly string m_strPrefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".txt");
 
+		/// <summary>Score posts go to a closed port on this machine unless a test runs the score board.</summary>
+		protected GameTest()
+		{
+			Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
+		}
+
 		protected List<string> Boot()
 		{
 			Environment.SetEnvironmentVariable("GAME_PREFS", m_strPrefs);
