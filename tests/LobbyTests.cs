@@ -136,6 +136,11 @@ namespace Game.Tests
 			Assert.Equal(new[] { "tapjoy: offer view opened", "music: stops", "tapjoy: offer view closed", "music: plays Sound/bgm_lobby" },
 				rOffers.Where(s => s.StartsWith("tapjoy") || s.StartsWith("music")));
 			Assert.Equal("10", Var("GOLD").Val);
+
+			Run("tap Ok");
+			Singleton<BillingSystem>.Ref.CompletePurchase("gold_60");
+			Assert.Contains("Message: Purchase complete.", Run("wait 0.1"));
+			Assert.Equal("70", Var("GOLD").Val);
 		}
 
 		[Fact]

@@ -419,5 +419,34 @@ namespace Game.Tests
 			Run("wait 3.5");
 			Assert.Equal(1, Application.loadedLevel);
 		}
+	
+		[Fact]
+		public void Display_BarsFaceTheCameraEffectsSpinScrollAndExpire()
+		{
+			StartSolo();
+			Transform rGame = Singleton<PlayerData>.Ref.Game.transform;
+			Assert.False(rGame.GetComponentsInChildren<DisplayInfo>(true).Single().gameObject.activeSelf);
+
+			Send("CompHealth.Damage", Player, 10f);
+			Run("stick 1 0", "wait 0.5", "stick 0 0", "wait 0.5");
+			Transform rBar = FuncUtil.GetTransformByName(Player.gameObject, "P01(Clone)");
+			Vector3 vToCamera = (Camera.main.transform.position - rBar.position).normalized;
+			Assert.True(Vector3.Dot(rBar.forward, vToCamera) > 0.999f);
+
+			Run("wait 2.7");
+			GObject rFx = Object.FindObjectsOfType(typeof(GObject)).Cast<GObject>().Last(o => o.name == "F07(Clone)");
+			Vector2 vOffset = rFx.renderer.material.mainTextureOffset;
+			Run("wait 0.5");
+			Assert.NotEqual(vOffset, rFx.renderer.material.mainTextureOffset);
+			Run("wait 2");
+			Assert.True(rFx == null);
+
+			DropItem(14);
+			Run("wait 0.2", "tap Punch", "wait 1");
+			Transform rAura = FuncUtil.GetTransformByName(Player.gameObject, "F04");
+			float fAngle = rAura.localEulerAngles.z;
+			Run("wait 1");
+			Assert.InRange(rAura.localEulerAngles.z - fAngle, 3.5f, 4.5f);
+		}
 	}
 }
