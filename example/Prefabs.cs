@@ -237,7 +237,7 @@ namespace Example
 			g.AddComponent<MeshRenderer>();
 			Animation rAnimation = g.AddComponent<Animation>();
 			foreach (KeyValuePair<string, AnimationRecord> p in Singleton<TableSystem>.Ref.AnimationTable[r.m_iId])
-				rAnimation.AddClip(new AnimationClip { name = p.Key, length = Math.Max(1, p.Value.m_iEndFrame - p.Value.m_iStartFrame) / 30f, wrapMode = p.Value.m_bLoop ? WrapMode.Loop : WrapMode.Default }, p.Key);
+				rAnimation.AddClip(new AnimationClip { name = p.Key, length = Math.Max(1, p.Value.m_iEndFrame - p.Value.m_iStartFrame) / 30f }, p.Key);
 			foreach (string strLimb in new[] { r.m_strRHand, r.m_strLHand, r.m_strRFoot, r.m_strLFoot, r.m_strHead, r.m_strMouth })
 			{
 				BoxCollider c = UI.Node(strLimb, g).AddComponent<BoxCollider>();

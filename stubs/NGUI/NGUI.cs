@@ -10,8 +10,6 @@ public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
 	public float alpha { get { return color.a; } set { color.a = value; } }
-	public int depth;
-	public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
@@ -46,10 +44,8 @@ public class UIInput : MonoBehaviour
 public class UISprite : UIWidget
 {
 	public string spriteName = string.Empty;
-	public float fillAmount = 1;
 }
 public class UISlicedSprite : UISprite { }
-public class UIFilledSprite : UISprite { }
 
 public class UIPanel : MonoBehaviour
 {
@@ -98,29 +94,20 @@ public class UIScrollBar : MonoBehaviour
 	public float scrollValue, barSize = 1;
 }
 
-/// <summary>Lays its active children out in rows of maxPerLine (0: one line), by name when sorted.</summary>
+/// <summary>Lays its active children out in one column.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public int maxPerLine;
-	public float cellWidth = 200, cellHeight = 200;
-	public bool sorted, hideInactive = true;
+	public float cellHeight = 200;
 	public void Reposition()
 	{
-		IEnumerable<Transform> rChildren = transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf);
-		if (sorted) rChildren = rChildren.OrderBy(t => t.name, System.StringComparer.Ordinal);
 		int i = 0;
-		foreach (Transform t in rChildren)
-		{
-			int x = maxPerLine > 0 ? i % maxPerLine : i, y = maxPerLine > 0 ? i / maxPerLine : 0;
-			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, t.localPosition.z);
-			++i;
-		}
+		foreach (Transform t in transform.Cast<Transform>().Where(t => t.gameObject.activeSelf))
+			t.localPosition = new Vector3(0, -cellHeight * i++, t.localPosition.z);
 	}
 }
 
 public class UIDraggablePanel : MonoBehaviour
 {
-	public UIScrollBar horizontalScrollBar, verticalScrollBar;
 	public Vector2 dragAmount;
 	public void ResetPosition() { dragAmount = Vector2.zero; }
 	public void SetDragAmount(float x, float y, bool bUpdateScrollbars) { dragAmount = new Vector2(x, y); }
@@ -156,16 +143,13 @@ public class UIButtonMessage : MonoBehaviour
 public class UIImageButton : MonoBehaviour
 {
 	public UISprite target;
-	public string normalSprite, hoverSprite, pressedSprite;
 }
 
 /// <summary>A checkbox; under a radio root, checking one unchecks the others. Sends functionName with the new state.</summary>
 public class UICheckbox : MonoBehaviour
 {
-	public static UICheckbox current;
 	public UISprite checkSprite;
 	public Transform radioButtonRoot;
-	public bool startsChecked, optionCanBeNone;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 	[SerializeField] bool mChecked;
@@ -174,14 +158,13 @@ public class UICheckbox : MonoBehaviour
 	public bool isChecked
 	{
 		get { return mChecked; }
-		set { if (radioButtonRoot == null || value || optionCanBeNone) Set(value); }
+		set { if (radioButtonRoot == null || value) Set(value); }
 	}
 
 	/// <summary>Before Start a state is only stored; from then on each change is sent.</summary>
 	void Start()
 	{
 		if (eventReceiver == null) eventReceiver = gameObject;
-		if (startsChecked && !mChecked) Set(true);
 		m_bStarted = true;
 	}
 
@@ -196,9 +179,7 @@ public class UICheckbox : MonoBehaviour
 		mChecked = bState;
 		if (checkSprite != null) checkSprite.alpha = bState ? 1 : 0;
 		if (!m_bStarted) return;
-		current = this;
 		if (!string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, mChecked, SendMessageOptions.DontRequireReceiver);
-		current = null;
 	}
 }
 
@@ -208,7 +189,6 @@ public class UIPopupList : MonoBehaviour
 	public List<string> items = new List<string>();
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
-	public UILabel textLabel;
 	[SerializeField] string mSelectedItem;
 	public string selection
 	{
@@ -217,7 +197,6 @@ public class UIPopupList : MonoBehaviour
 		{
 			if (mSelectedItem == value) return;
 			mSelectedItem = value;
-			if (textLabel != null) textLabel.text = value;
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName)) eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
@@ -228,7 +207,6 @@ public class UICamera : MonoBehaviour
 {
 	public static Camera currentCamera;
 	public static Vector2 lastTouchPosition;
-	public static GameObject hoveredObject;
 	public static Camera mainCamera { get { UICamera c = (UICamera)Object.FindObjectOfType(typeof(UICamera)); return c == null ? null : c.GetComponent<Camera>(); } }
 
 	/// <summary>Whether a touch reaches the object: active, with an enabled collider, and not a disabled image button.</summary>
@@ -243,7 +221,6 @@ public class UICamera : MonoBehaviour
 	static void Notify(GameObject go, string strMessage, object rArg)
 	{
 		currentCamera = mainCamera;
-		hoveredObject = go;
 		if (Reaches(go)) go.SendMessage(strMessage, rArg, SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -280,5 +257,4 @@ public static class NGUITools
 	{
 		return Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => (c.cullingMask & (1 << iLayer)) != 0);
 	}
-	public static void SetActive(GameObject go, bool bState) { go.SetActive(bState); }
 }

@@ -29,7 +29,6 @@ public class RPC : Attribute { }
 
 public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
 public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerLogic, InternalReceiveException }
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
 
 public class PhotonPlayer
 {
@@ -38,7 +37,6 @@ public class PhotonPlayer
 	public readonly bool isLocal;
 	public Hashtable customProperties = new Hashtable();
 	public PhotonPlayer(int iId, bool bLocal, string strName) { ID = iId; isLocal = bLocal; name = strName; }
-	public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 	public void SetCustomProperties(Hashtable rProps) { foreach (KeyValuePair<object, object> p in rProps) customProperties[p.Key] = p.Value; }
 	public override string ToString() { return "#" + ID + " " + name; }
 }
@@ -57,9 +55,7 @@ public class Room
 {
 	public string name;
 	public int maxPlayers;
-	public bool open, visible;
-	public Hashtable customProperties = new Hashtable();
-	public int playerCount { get { return PhotonNetwork.playerList.Length; } }
+	public bool visible;
 }
 
 public class PhotonMessageInfo
@@ -74,7 +70,6 @@ public class PhotonStream
 	readonly List<object> m_rData = new List<object>();
 	int m_iRead;
 	public bool isWriting;
-	public bool isReading { get { return !isWriting; } }
 	public void SendNext(object o) { m_rData.Add(o); }
 	public object ReceiveNext() { return m_rData[m_iRead++]; }
 }
@@ -139,7 +134,6 @@ public static class PhotonNetwork
 {
 	public static int sendRate = 20, sendRateOnSerialize = 10;
 	public static bool autoJoinLobby = true, automaticallySyncScene, isMessageQueueRunning = true;
-	public static PhotonLogLevel logLevel;
 	static bool s_bOffline, s_bConnected;
 	static int s_iNextViewId = 1, s_iNextPlayerId = 2;
 	static Room s_rRoom;
@@ -161,12 +155,9 @@ public static class PhotonNetwork
 	}
 	public static bool connected { get { return s_bOffline || s_bConnected; } }
 	public static Room room { get { return s_rRoom; } }
-	public static bool inRoom { get { return s_rRoom != null; } }
 	public static PhotonPlayer masterClient { get { return s_rRoom == null ? null : s_rMaster; } }
 	public static bool isMasterClient { get { return s_bOffline || (s_rRoom != null && s_rMaster == player); } }
-	public static PhotonPlayer[] playerList { get { return s_rRoom == null ? new PhotonPlayer[0] : new[] { player }.Concat(s_rOthers).ToArray(); } }
 	public static PhotonPlayer[] otherPlayers { get { return s_rOthers.ToArray(); } }
-	public static string playerName { get { return player.name; } set { player.name = value; } }
 	public static int GetPing() { return 0; }
 
 	internal static void Reset()
@@ -194,7 +185,7 @@ public static class PhotonNetwork
 	static void Broadcast(string strMethod, object rArg)
 	{
 		foreach (MonoBehaviour b in Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>())
-			if (b.enabled) Engine.Call(b, strMethod, rArg, rArg != null);
+			if (b.enabled) Engine.Call(b, strMethod, rArg);
 	}
 
 	public static bool ConnectToBestCloudServer(string strVersion)
@@ -224,8 +215,7 @@ public static class PhotonNetwork
 	public static bool CreateRoom(string strName, RoomOptions rOptions, TypedLobby rLobby)
 	{
 		if (!connected || s_rRoom != null) return false;
-		s_rRoom = new Room { name = strName ?? Guid.NewGuid().ToString(), maxPlayers = rOptions.maxPlayers, open = rOptions.isOpen, visible = rOptions.isVisible };
-		if (rOptions.customRoomProperties != null) foreach (KeyValuePair<object, object> p in rOptions.customRoomProperties) s_rRoom.customProperties[p.Key] = p.Value;
+		s_rRoom = new Room { name = strName ?? Guid.NewGuid().ToString(), maxPlayers = rOptions.maxPlayers, visible = rOptions.isVisible };
 		s_rMaster = player;
 		Action a = () => { Broadcast("OnCreatedRoom", null); Broadcast("OnJoinedRoom", null); };
 		if (s_bOffline) a(); else Later(a);

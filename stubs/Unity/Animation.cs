@@ -8,57 +8,42 @@ using System.Net.Http;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
 	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
 
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 	}
 
 	public class AnimationState
 	{
 		public string name;
 		public AnimationClip clip;
-		public float time, speed = 1, weight;
+		public float time, speed = 1;
 		public bool enabled;
-		public WrapMode wrapMode;
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
+
 	}
 
 	public class Animation : MonoBehaviour
 	{
 		public List<AnimationState> m_rStates = new List<AnimationState>();
 		public AnimationCullingType cullingType;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
-		public AnimationClip clip;
 
-		public void AddClip(AnimationClip c, string strName) { m_rStates.Add(new AnimationState { name = strName, clip = c, wrapMode = c.wrapMode }); }
+		public void AddClip(AnimationClip c, string strName) { m_rStates.Add(new AnimationState { name = strName, clip = c }); }
 		public AnimationState this[string strName] { get { return m_rStates.FirstOrDefault(s => s.name == strName); } }
-		public bool isPlaying { get { return m_rStates.Any(s => s.enabled); } }
-		public bool IsPlaying(string strName) { AnimationState s = this[strName]; return s != null && s.enabled; }
-		public bool Play(string strName)
+		/// <summary>Plays the clip at once; the blend is not modelled.</summary>
+		public void CrossFade(string strName, float fFade = 0)
 		{
 			AnimationState s = this[strName];
-			if (s == null) return false;
-			foreach (AnimationState o in m_rStates) { o.enabled = false; o.weight = 0; }
-			s.enabled = true; s.weight = 1;
-			return true;
+			if (s == null) return;
+			foreach (AnimationState o in m_rStates) o.enabled = false;
+			s.enabled = true;
 		}
-		public void CrossFade(string strName) { Play(strName); }
-		public void CrossFade(string strName, float fFade) { Play(strName); }
-		public void Stop() { foreach (AnimationState s in m_rStates) s.enabled = false; }
 
 		void Update()
 		{
-			foreach (AnimationState s in m_rStates.Where(x => x.enabled))
-			{
-				s.time += Time.deltaTime * s.speed;
-				if (s.wrapMode == WrapMode.Once && s.time >= s.length) s.enabled = false;
-			}
+			foreach (AnimationState s in m_rStates.Where(x => x.enabled)) s.time += Time.deltaTime * s.speed;
 		}
 	}
 
@@ -73,12 +58,7 @@ namespace UnityEngine
 		Vector3 m_vDestination;
 		bool m_bHasPath;
 		public Vector3 destination { get { return m_vDestination; } set { m_vDestination = value; m_bHasPath = true; } }
-		public bool SetDestination(Vector3 p) { destination = p; return true; }
-		public float remainingDistance { get { return m_bHasPath ? Vector3.Distance(Flat(transform.position), Flat(m_vDestination)) : 0; } }
-		public bool hasPath { get { return m_bHasPath; } }
 		public void Stop() { m_bHasPath = false; velocity = Vector3.zero; }
-		public void Stop(bool bStopUpdates) { Stop(); }
-		public void Resume() { m_bHasPath = true; }
 		public bool CalculatePath(Vector3 p, NavMeshPath path) { return true; }
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 

@@ -51,11 +51,6 @@ namespace UnityEngine
 		/// <summary>A prefab: an object that is not live until it is instantiated.</summary>
 		public static GameObject Prefab(string strName) { return new GameObject(strName, true); }
 
-		public static Type FindType(string strName)
-		{
-			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(strName)).FirstOrDefault(t => t != null);
-		}
-
 		internal static MethodInfo FindMethod(Type t, string strName)
 		{
 			Dictionary<string, MethodInfo> rMap;
@@ -69,7 +64,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message method by name, as SendMessage does; an IEnumerator one starts as a coroutine.</summary>
-		public static bool Call(MonoBehaviour b, string strMethod, object rValue, bool bWithValue)
+		public static bool Call(MonoBehaviour b, string strMethod, object rValue)
 		{
 			MethodInfo m = FindMethod(b.GetType(), strMethod);
 			if (m == null) return false;
@@ -88,8 +83,8 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null || b.m_bAwake || b.m_bDestroyed) return;
 			b.m_bAwake = true;
-			Call(b, "Awake", null, false);
-			if (b.m_bEnabled && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, "OnEnable", null, false);
+			Call(b, "Awake", null);
+			if (b.m_bEnabled && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, "OnEnable", null);
 		}
 
 		internal static void ActivationChanged(GameObject g, bool bActive)
@@ -102,10 +97,10 @@ namespace UnityEngine
 				{
 					MonoBehaviour b = c as MonoBehaviour;
 					if (b == null) continue;
-					if (bActive) { if (!b.m_bAwake) Wake(b); else if (b.m_bEnabled) Call(b, "OnEnable", null, false); }
+					if (bActive) { if (!b.m_bAwake) Wake(b); else if (b.m_bEnabled) Call(b, "OnEnable", null); }
 					else if (b.m_bAwake)
 					{
-						if (b.m_bEnabled) Call(b, "OnDisable", null, false);
+						if (b.m_bEnabled) Call(b, "OnDisable", null);
 						b.StopAllCoroutines();
 					}
 				}
@@ -149,7 +144,7 @@ namespace UnityEngine
 		static void Broadcast(string strMethod)
 		{
 			foreach (MonoBehaviour b in Behaviours())
-				if (b.m_bEnabled && b.m_bStarted && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, strMethod, null, false);
+				if (b.m_bEnabled && b.m_bStarted && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, strMethod, null);
 		}
 
 		/// <summary>One frame of dt seconds (unscaled).</summary>
@@ -160,7 +155,7 @@ namespace UnityEngine
 			{
 				if (b.m_bStarted || !b.m_bEnabled || !b.m_bAwake || b.m_bDestroyed || !b.gameObject.activeInHierarchy) continue;
 				b.m_bStarted = true;
-				Call(b, "Start", null, false);
+				Call(b, "Start", null);
 			}
 			s_fFixedAccumulator += fDeltaTime * Time.timeScale;
 			while (s_fFixedAccumulator >= Time.fixedDeltaTime)
@@ -200,7 +195,6 @@ namespace UnityEngine
 				Application.m_iLoadedLevel = iLevel;
 				Time.m_fLevelLoadTime = Time.time;
 				Scenes[iLevel]();
-				foreach (MonoBehaviour b in Behaviours()) Call(b, "OnLevelWasLoaded", iLevel, true);
 			}
 		}
 
@@ -229,8 +223,8 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null && b.m_bAwake && !b.m_bDestroyed)
 			{
-				if (b.m_bEnabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable", null, false);
-				Call(b, "OnDestroy", null, false);
+				if (b.m_bEnabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable", null);
+				Call(b, "OnDestroy", null);
 				b.StopAllCoroutines();
 			}
 			c.m_bDestroyed = true;

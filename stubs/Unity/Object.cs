@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { Destroy(o, 0); }
 		public static void Destroy(Object o, float fDelay) { if (!IsNull(o)) Engine.ScheduleDestroy(o, fDelay); }
-		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject g = o as GameObject ?? (o as Component)?.gameObject;
@@ -67,7 +66,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_bActive; } }
 		public bool activeInHierarchy { get { return m_bActive && !m_bPrefab && !m_bDestroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool bValue)
 		{
 			if (m_bActive == bValue) return;
@@ -75,7 +73,6 @@ namespace UnityEngine
 			m_bActive = bValue;
 			if (bWas != activeInHierarchy) Engine.ActivationChanged(this, !bWas);
 		}
-		public void SetActiveRecursively(bool bValue) { foreach (Transform t in transform.Walk()) t.gameObject.m_bActive = bValue; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
@@ -86,15 +83,12 @@ namespace UnityEngine
 			if (activeInHierarchy) Engine.Wake(c);
 			return c;
 		}
-		public Component AddComponent(string strType) { return AddComponent(Engine.FindType(strType)); }
 
 		public T GetComponent<T>() where T : class { return m_rComponents.FirstOrDefault(c => c is T && !c.m_bDestroyed) as T; }
 		public Component GetComponent(Type t) { return m_rComponents.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.m_bDestroyed); }
 		public Component GetComponent(string strType) { return m_rComponents.FirstOrDefault(c => c.GetType().Name == strType && !c.m_bDestroyed); }
 		public T[] GetComponents<T>() where T : class { return m_rComponents.Where(c => !c.m_bDestroyed).OfType<T>().ToArray(); }
-		public Component[] GetComponents(Type t) { return m_rComponents.Where(c => t.IsInstanceOfType(c) && !c.m_bDestroyed).ToArray(); }
 		public T GetComponentInChildren<T>() where T : class { return InChildren(false).OfType<T>().FirstOrDefault(); }
-		public Component GetComponentInChildren(Type t) { return InChildren(false).FirstOrDefault(c => t.IsInstanceOfType(c)); }
 		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool bIncludeInactive) where T : class { return InChildren(bIncludeInactive).OfType<T>().ToArray(); }
 		IEnumerable<Component> InChildren(bool bIncludeInactive)
@@ -113,13 +107,9 @@ namespace UnityEngine
 			foreach (Component c in m_rComponents.ToArray())
 			{
 				MonoBehaviour b = c as MonoBehaviour;
-				if (b != null && !b.m_bDestroyed && Engine.Call(b, strMethod, rValue, true)) bFound = true;
+				if (b != null && !b.m_bDestroyed && Engine.Call(b, strMethod, rValue)) bFound = true;
 			}
 			if (!bFound && eOptions == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + strMethod + " has no receiver on " + name);
-		}
-		public void BroadcastMessage(string strMethod, object rValue, SendMessageOptions eOptions)
-		{
-			foreach (Transform t in transform.Walk().ToArray()) t.gameObject.SendMessage(strMethod, rValue, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -153,7 +143,6 @@ namespace UnityEngine
 		public override string name { get { return m_rGameObject.name; } set { m_rGameObject.name = value; } }
 		public string tag { get { return m_rGameObject.tag; } set { m_rGameObject.tag = value; } }
 		public T GetComponent<T>() where T : class { return m_rGameObject.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return m_rGameObject.GetComponent(t); }
 		public Component GetComponent(string strType) { return m_rGameObject.GetComponent(strType); }
 		public T[] GetComponents<T>() where T : class { return m_rGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return m_rGameObject.GetComponentInChildren<T>(); }
@@ -162,7 +151,6 @@ namespace UnityEngine
 		public void SendMessage(string strMethod) { m_rGameObject.SendMessage(strMethod); }
 		public void SendMessage(string strMethod, object rValue) { m_rGameObject.SendMessage(strMethod, rValue); }
 		public void SendMessage(string strMethod, object rValue, SendMessageOptions eOptions) { m_rGameObject.SendMessage(strMethod, rValue, eOptions); }
-		public void BroadcastMessage(string strMethod, object rValue, SendMessageOptions eOptions) { m_rGameObject.BroadcastMessage(strMethod, rValue, eOptions); }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -182,7 +170,7 @@ namespace UnityEngine
 				if (m_bEnabled == value) return;
 				m_bEnabled = value;
 				if (gameObject.activeInHierarchy && this is MonoBehaviour && ((MonoBehaviour)this).m_bAwake)
-					Engine.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null, false);
+					Engine.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
 	}
@@ -203,7 +191,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string strMethod) { foreach (Coroutine c in m_rCoroutines) if (c.m_strName == strMethod) c.m_bDone = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_rCoroutines) c.m_bDone = true; }
-		public static void print(object o) { Debug.Log(o); }
 	}
 
 	public sealed class Transform : Component, IEnumerable
@@ -274,25 +261,11 @@ namespace UnityEngine
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public void Translate(Vector3 d) { position += rotation * d; }
-		public void Translate(Vector3 d, Space eSpace) { position += eSpace == Space.World ? d : rotation * d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 e) { Rotate(e, Space.Self); }
-		public void Rotate(Vector3 e, Space eSpace) { if (eSpace == Space.Self) localRotation = localRotation * Quaternion.Euler(e); else rotation = Quaternion.Euler(e) * rotation; }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float fAngle) { localRotation = localRotation * Quaternion.AngleAxis(fAngle, axis); }
-		public void RotateAround(Vector3 point, Vector3 axis, float fAngle)
-		{
-			Quaternion q = Quaternion.AngleAxis(fAngle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
+		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 		public void LookAt(Transform t) { LookAt(t.position); }
 		public void LookAt(Vector3 p) { if ((p - position).sqrMagnitude > 1e-9f) rotation = Quaternion.LookRotation(p - position); }
 		public void LookAt(Vector3 p, Vector3 up) { LookAt(p); }
 	}
-
-	public enum Space { World, Self }
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
@@ -311,12 +284,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string strMenu) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
 }

@@ -58,23 +58,16 @@ namespace UnityEngine
 		internal override bool Overlaps(Vector3 c, float r) { float d = WorldRadius + r; return (transform.TransformPoint(center) - c).sqrMagnitude <= d * d; }
 	}
 
-	public class CapsuleCollider : BoxCollider { }
-
-	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity = Vector3.zero;
 		public bool useGravity = true, isKinematic, freezeRotation;
-		public float mass = 1, drag, angularDrag;
 		internal Vector3? m_vMoveTo;
 		internal Quaternion? m_qRotateTo;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void MovePosition(Vector3 p) { m_vMoveTo = p; }
 		public void MoveRotation(Quaternion q) { m_qRotateTo = q; }
-		public void AddForce(Vector3 f, ForceMode eMode) { velocity += eMode == ForceMode.VelocityChange || eMode == ForceMode.Impulse ? f / (eMode == ForceMode.Impulse ? mass : 1) : f * Time.fixedDeltaTime / mass; }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public bool SweepTest(Vector3 direction, out RaycastHit hit, float fDistance)
 		{
 			hit = new RaycastHit();

@@ -33,13 +33,9 @@ namespace UnityEngine
 	{
 		internal static int m_iLoadedLevel;
 		public static int loadedLevel { get { return m_iLoadedLevel; } }
-		public static bool isLoadingLevel { get { return Engine.m_iPendingLevel >= 0; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		/// <summary>Loads at the end of this frame, as Unity does.</summary>
 		public static void LoadLevel(int iLevel) { Engine.m_iPendingLevel = iLevel; }
-		public static void Quit() { }
 	}
-	public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
 
 	public static class Debug
 	{
@@ -85,7 +81,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -113,7 +108,7 @@ namespace UnityEngine
 	{
 		public static int width = 960, height = 640, sleepTimeout;
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+	public static class SleepTimeout { public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
@@ -136,9 +131,7 @@ namespace UnityEngine
 		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 		public static Touch[] touches { get { return Touches.ToArray(); } }
 		public static int touchCount { get { return Touches.Count; } }
-		public static Touch GetTouch(int i) { return Touches[i]; }
 		public static bool GetKeyDown(KeyCode k) { return KeysDown.Contains(k); }
-		public static Vector3 mousePosition;
 	}
 
 	public struct LayerMask
@@ -170,7 +163,8 @@ namespace UnityEngine
 	/// <summary>A perspective camera; screen points map through its field of view onto rays.</summary>
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, orthographicSize = 1;
+
+		public float fieldOfView = 60, orthographicSize = 1;
 		public bool orthographic;
 		public int cullingMask = -1;
 		public static Camera main { get { return Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.tag == "MainCamera" && c.enabled); } }
@@ -205,20 +199,17 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500;
-		public bool loop, mute, playOnAwake;
+		public bool loop;
 		bool m_bPlaying;
 		float m_fStarted;
 		public bool isPlaying { get { return m_bPlaying && (loop || clip == null || Time.time - m_fStarted < clip.length); } }
 		/// <summary>Music (a looping source) says when it starts and stops.</summary>
 		public void Play() { if (loop && !m_bPlaying) Engine.Print("music: plays " + (clip == null ? "nothing" : clip.name)); m_bPlaying = true; m_fStarted = Time.time; }
 		public void Stop() { if (loop && m_bPlaying) Engine.Print("music: stops"); m_bPlaying = false; }
-		public void Pause() { m_bPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
+		public void PlayOneShot(AudioClip c, float fVolume) { }
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Shader : Object
 	{
 		public static Shader Find(string strName) { return new Shader { name = strName }; }
@@ -228,19 +219,14 @@ namespace UnityEngine
 		public Shader shader;
 		public Texture mainTexture;
 		public Color color = Color.white;
-		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
-		readonly Dictionary<string, Vector2> m_rOffsets = new Dictionary<string, Vector2>();
+		public Vector2 mainTextureOffset;
+
 		public Material() { }
 		public Material(Material m) { shader = m.shader; mainTexture = m.mainTexture; color = m.color; mainTextureOffset = m.mainTextureOffset; }
-		public void SetTextureOffset(string strName, Vector2 v) { if (strName == "_MainTex") mainTextureOffset = v; else m_rOffsets[strName] = v; }
-		public Vector2 GetTextureOffset(string strName) { Vector2 v; return strName == "_MainTex" ? mainTextureOffset : m_rOffsets.TryGetValue(strName, out v) ? v : Vector2.zero; }
-		public void SetColor(string strName, Color c) { color = c; }
-		public Color GetColor(string strName) { return color; }
-		public void SetFloat(string strName, float f) { }
 	}
 	public class Renderer : Component
 	{
-		public bool enabled = true, castShadows, receiveShadows;
+		public bool enabled = true;
 		Material m_rShared = new Material();
 		Material m_rOwn;
 		public Material sharedMaterial { get { return m_rShared; } set { m_rShared = value; m_rOwn = null; } }
@@ -249,16 +235,10 @@ namespace UnityEngine
 			get { return m_rOwn ?? (m_rOwn = new Material(m_rShared)); }
 			set { m_rOwn = value; }
 		}
-		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
-		public Material[] sharedMaterials { get { return new[] { m_rShared }; } }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 	public class Mesh : Object
 	{
-		public Vector2[] uv = new Vector2[0];
-		public Vector3[] vertices = new Vector3[0];
 		public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
 	}
 	public class MeshFilter : Component
