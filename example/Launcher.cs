@@ -53,23 +53,31 @@ namespace Example
 			string[] w = strLine.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) return Flush();
 			string strArg = w.Length > 1 ? strLine.Trim().Substring(w[0].Length).Trim() : string.Empty;
+			try { if (Command(w, strArg)) return Flush(); }
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { Engine.Print("cannot read: " + strLine); }
+			Step(FRAME * 5);
+			return Flush();
+		}
+
+		/// <summary>Carries out a command; true when it ran frames of its own.</summary>
+		static bool Command(string[] w, string strArg)
+		{
 			switch (w[0])
 			{
 				case "tap": Touchable(strArg, g => UICamera.Tap(g)); break;
 				case "press": Touchable(strArg, g => UICamera.Press(g)); break;
 				case "release": Touchable(strArg, g => { UICamera.Release(g); return true; }); break;
 				case "stick": Stick(Float(w, 1), Float(w, 2)); break;
-				case "drag": Drag(Float(w, 1), Float(w, 2)); return Flush();
+				case "drag": Drag(Float(w, 1), Float(w, 2)); return true;
 				case "key": Input.KeysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;
 				case "input": Touchable(w[1], g => { UICamera.Submit(g, w.Length > 2 ? w[2] : string.Empty); return true; }); break;
 				case "select": Select(w[1], w.Length > 2 ? w[2] : string.Empty); break;
-				case "wait": Step(Float(w, 1)); return Flush();
+				case "wait": Step(Float(w, 1)); return true;
 				case "peer": Peer(w); break;
 				case "show": Show(strArg); break;
 				default: Engine.Print("unknown command: " + w[0]); break;
 			}
-			Step(FRAME * 5);
-			return Flush();
+			return false;
 		}
 
 		static float Float(string[] w, int i) { return float.Parse(w[i].Split(' ')[0], CultureInfo.InvariantCulture); }
