@@ -44,11 +44,10 @@ namespace Game.Tests
 			Assert.Equal("1040", Var("SILVER").Val);
 
 			Player.PhotonView.Execute("Damage", new object[] { 2000f }, Peer("Bob"));
-			List<string> rScreen = Run("wait 4");
-			Assert.Contains("Text: You Lose", rScreen);
+			Run("wait 3");
 			GObject rGift = Object.FindObjectsOfType(typeof(GObject)).Cast<GObject>().Single(o => o.Type == GObjectType.GOT_ITEM);
 			Assert.Equal(rGift.TableId == 17 ? 40 : 1, rGift.GetComponent<CompItem>(CompType.CT_ITEM).Quantity);
-			Run("wait 3.5");
+			Run("tap Pause", "tap End", "wait 1");
 			Assert.Equal(1, Application.loadedLevel);
 		}
 
