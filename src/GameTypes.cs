@@ -103,8 +103,8 @@ public class LayerNameMask
 // Sound-effect ids: the SoundIds of the sound table's ST_SFX group.
 public enum SoundType
 {
-	SFX_STANDUP            = 7,
 	DAMAGED                = 4,
+	SFX_STANDUP            = 7,
 	ST_PLYAER_JUMP         = 8,
 	LAND                   = 9,
 	ST_NPC_SHIELD_BACK     = 10,
