@@ -51,6 +51,10 @@ namespace Game.Tests
 
 		protected static GVar Var(string strKey) { return Singleton<GameData>.Ref.GetGVar(strKey); }
 
+		protected static GObject Player { get { return Singleton<PlayerData>.Ref.Player; } }
+		protected static float Hp(GObject o) { return o.GetComponent<CompHealth>(CompType.CT_HEALTH).Health; }
+		protected static void Send(string strMessage, GObject rTo, object rArg) { Singleton<MessageSystem>.Ref.SendMessage(strMessage, rTo.Id, rTo.Id, rArg); }
+
 		public void Dispose()
 		{
 			Assert.True(Debug.Errors.Count == 0, string.Join("\n", Debug.Errors));

@@ -8,8 +8,6 @@ namespace Game.Tests
 	/// <summary>Free-for-all and destruction through the Photon stand-in; other players are the start's `peer` commands.</summary>
 	public class NetworkTests : GameTest
 	{
-		static GObject Player { get { return Singleton<PlayerData>.Ref.Player; } }
-		static float Hp(GObject o) { return o.GetComponent<CompHealth>(CompType.CT_HEALTH).Health; }
 		static GObject Building(string strName) { return GameObject.Find(strName).GetComponent<GObject>(); }
 		static PhotonPlayer Peer(string strNick) { return PhotonNetwork.otherPlayers.First(p => p.name == strNick); }
 
@@ -119,7 +117,6 @@ namespace Game.Tests
 			Assert.Single(Object.FindObjectsOfType(typeof(GObject)).Cast<GObject>(), o => o.Type == GObjectType.GOT_ITEM);
 		}
 
-		static void Send(string strMessage, GObject rTo, object rArg) { Singleton<MessageSystem>.Ref.SendMessage(strMessage, rTo.Id, rTo.Id, rArg); }
 	
 		[Fact]
 		public void Village_LandmarkDestroyedShowsBoardAwardsWinnersAndPosts()

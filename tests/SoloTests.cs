@@ -8,9 +8,7 @@ namespace Game.Tests
 	/// <summary>1 vs AI: a match started from the lobby, played with the stick and the buttons.</summary>
 	public class SoloTests : GameTest
 	{
-		static GObject Player { get { return Singleton<PlayerData>.Ref.Player; } }
 		static List<GObject> Npcs { get { return Singleton<WaveSystem>.Ref.NpcList; } }
-		static float Hp(GObject o) { return o.GetComponent<CompHealth>(CompType.CT_HEALTH).Health; }
 		static StateBase State(GObject o) { return o.GetComponent<CompFSM>(CompType.CT_FSM).CurState; }
 
 		void StartSolo(int iSeed = 1)
@@ -137,7 +135,6 @@ namespace Game.Tests
 			Assert.NotEqual(vRest, rCamera.position);
 		}
 
-		static void Send(string strMessage, GObject rTo, object rArg) { Singleton<MessageSystem>.Ref.SendMessage(strMessage, rTo.Id, rTo.Id, rArg); }
 
 		/// <summary>An item as the game drops one, in front of the player.</summary>
 		static GameObject DropItem(int iItem, int iQuantity = 1)
