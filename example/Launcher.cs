@@ -74,6 +74,7 @@ namespace Example
 				case "select": Select(w[1], w.Length > 2 ? w[2] : string.Empty); break;
 				case "wait": Step(Float(w, 1)); return true;
 				case "peer": Peer(w); break;
+				case "app": if (w.Length == 2 && (w[1] == "pause" || w[1] == "resume")) Engine.Broadcast("OnApplicationPause", w[1] == "pause"); else Engine.Print("app pause | app resume"); break;
 				case "show": Show(strArg); break;
 				default: Engine.Print("unknown command: " + w[0]); break;
 			}
@@ -148,7 +149,7 @@ namespace Example
 		static void Peer(string[] w)
 		{
 			string[] a = w.Length > 2 ? w[2].Split(' ') : new string[0];
-			if (w.Length > 1 && w[1] == "join" && a.Length == 2) { if (PhotonNetwork.PeerJoin(a[0], int.Parse(a[1])) == null) Engine.Print("no room to join"); }
+			if (w.Length > 1 && w[1] == "join" && a.Length == 2) { if (PhotonNetwork.PeerJoin(a[0], int.Parse(a[1])) == null) Engine.Print(PhotonNetwork.room == null || PhotonNetwork.offlineMode ? "no room to join" : "room is full"); }
 			else if (w.Length > 1 && w[1] == "leave" && a.Length == 1) { if (!PhotonNetwork.PeerLeave(a[0])) Engine.Print("no such player: " + a[0]); }
 			else Engine.Print("peer join NICK ROBOT | peer leave NICK");
 		}

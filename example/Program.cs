@@ -1,6 +1,7 @@
 // The start: boots the game at scene 0, then reads one command a line from standard input and prints
-// what the screen shows that changed after each.
+// what the screen shows that changed after each; at `quit` or the end of input the game is told it quits.
 using System;
+using UnityEngine;
 
 namespace Example
 {
@@ -15,6 +16,7 @@ namespace Example
 				if (strLine.Trim() == "quit") break;
 				foreach (string s in Launcher.Run(strLine)) Console.WriteLine(s);
 			}
+			Engine.Broadcast("OnApplicationQuit");
 		}
 	}
 }

@@ -345,15 +345,13 @@ public class CompItem : CompBase
         }
 
         // Launch quits in order: no spawn point, unknown ammo, empty magazine, no owner, or a
-        // player still reloading.
+        // player still reloading. A round is spent only once all of these pass.
         if (!Singleton<TableSystem>.Ref.AmmoTable.ContainsKey(m_iAmmoTid))
         {
             return;
         }
 
-        // The post-decrement also runs when the count is 0, so a failed attempt leaves it at -1 or
-        // lower.
-        if (m_iAmmoCount-- <= 0)
+        if (m_iAmmoCount <= 0)
         {
             return;
         }
@@ -368,6 +366,8 @@ public class CompItem : CompBase
         {
             return;
         }
+
+        --m_iAmmoCount;
 
         object[] rInstanceData = new object[2];
         rInstanceData[0] = GObjectType.GOT_AMMO;

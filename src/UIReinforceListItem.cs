@@ -125,6 +125,7 @@ public class UIReinforceListItem : MonoBehaviour
             {
                 m_iReinforce++;
                 m_rReinforce.text = m_iReinforce.ToString();
+                m_rSilver.text = Singleton<TableSystem>.Ref.ReinforceTable[m_iRobotTid][m_iReinforce].m_iSilver.ToString("N0");
                 OnSelectItem(true);
             }
             else

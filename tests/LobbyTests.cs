@@ -101,7 +101,9 @@ namespace Game.Tests
 			Assert.Contains("Message: Reinforce this robot?\n\nSuccess chance: very high", Run("tap ReinforceListItem(Clone)/Buy"));
 			Run("tap Ok");
 			Assert.Equal("800", Var("SILVER").Val);
-			Assert.Contains("Message: Reinforce succeeded!", Run("wait 2.1"));
+			List<string> rSucceeded = Run("wait 2.1");
+			Assert.Contains("Message: Reinforce succeeded!", rSucceeded);
+			Assert.Contains("Silver: 400", rSucceeded);
 			Assert.Equal(1, Singleton<GameData>.Ref.GetRVar[0].Reinforce);
 
 			Singleton<TableSystem>.Ref.ReinforceTable[0][2].m_iProbability = 0;

@@ -67,6 +67,7 @@ namespace Game.Tests
 			Assert.Contains("Lobby/Room/Slot1/Nickname: Cid", Run("show Room"));
 
 			Assert.Contains("Countdown: 3", Run("peer join Eve 1"));
+			Assert.Contains("room is full", Run("peer join Fay 1"));
 			Run("wait 3.5");
 			Assert.InRange(Application.loadedLevel, 2, 7);
 			Assert.Equal(0, Singleton<PlayerData>.Ref.TeamId);

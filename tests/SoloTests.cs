@@ -88,6 +88,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void App_PauseFromThePhoneShowsThePauseMenu()
+		{
+			StartSolo();
+			Assert.Contains("shown: PauseMenu", Run("app pause"));
+			Assert.Equal(0f, Time.timeScale);
+		}
+
+		[Fact]
 		public void Fighting_PunchHitsNpcOncePerSwingWithDamageAndWhiteText()
 		{
 			StartSolo();
@@ -325,7 +333,10 @@ namespace Game.Tests
 			Send("CompItem.Launch", rItem, null);
 			Send("CompItem.Launch", rItem, null);
 			Assert.Single(Loose(GObjectType.GOT_AMMO));
-			for (int i = 0; i < 5; ++i) { Run("wait 1.1"); Send("CompItem.Launch", rItem, null); }
+			Run("wait 1.1");
+			Send("CompItem.Launch", rItem, null);
+			Assert.Equal("Ammo 3", rReloadBar.GetComponent<UIReloadBar>().m_rText.text);
+			for (int i = 0; i < 4; ++i) { Run("wait 1.1"); Send("CompItem.Launch", rItem, null); }
 			Assert.Equal("Ammo 0", rReloadBar.GetComponent<UIReloadBar>().m_rText.text);
 			Run("wait 1.1");
 			Send("CompItem.Launch", rItem, null);

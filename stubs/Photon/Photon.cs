@@ -263,10 +263,10 @@ public static class PhotonNetwork
 	public static void Destroy(GameObject g) { if (g != null) Object.Destroy(g); }
 	public static void Destroy(PhotonView v) { if (v != null) Object.Destroy(v.gameObject); }
 
-	/// <summary>The server reports another player joining the room (the start's `peer join`).</summary>
+	/// <summary>The server reports another player joining the room (the start's `peer join`); a full room refuses.</summary>
 	public static PhotonPlayer PeerJoin(string strNickname, int iRobot)
 	{
-		if (s_rRoom == null || s_bOffline) return null;
+		if (s_rRoom == null || s_bOffline || s_rOthers.Count + 1 >= s_rRoom.maxPlayers) return null;
 		PhotonPlayer p = new PhotonPlayer(s_iNextPlayerId++, false, strNickname);
 		p.customProperties["RobotTid"] = iRobot;
 		p.customProperties["Nickname"] = strNickname;

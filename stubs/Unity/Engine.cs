@@ -141,10 +141,11 @@ namespace UnityEngine
 				.SelectMany(g => g.m_rComponents.ToArray()).OfType<MonoBehaviour>();
 		}
 
-		static void Broadcast(string strMethod)
+		/// <summary>Calls a message method on every running script: the frame's updates, and the app's pause and quit.</summary>
+		public static void Broadcast(string strMethod, object rValue = null)
 		{
 			foreach (MonoBehaviour b in Behaviours())
-				if (b.m_bEnabled && b.m_bStarted && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, strMethod, null);
+				if (b.m_bEnabled && b.m_bStarted && !b.m_bDestroyed && b.gameObject.activeInHierarchy) Call(b, strMethod, rValue);
 		}
 
 		/// <summary>One frame of dt seconds (unscaled).</summary>
