@@ -30,12 +30,13 @@ public class ActionMove : ActionBase {
 
 		Vector3 rPos = m_rOwner.transform.position;
 		rPos += m_rMoveDir*Time.deltaTime*m_fMoveSpeed;
-		if (Vector3.Distance (m_rStartPos, rPos) <= m_fMoveDistance) {
-			if (m_rOwner.rigidbody != null) {
-				m_rOwner.rigidbody.MovePosition (rPos);
-			}else {
-				m_rOwner.transform.position = rPos;
-			}
+		if (Vector3.Distance (m_rStartPos, rPos) > m_fMoveDistance) {
+			rPos = m_rStartPos+m_rMoveDir*m_fMoveDistance;
+		}
+		if (m_rOwner.rigidbody != null) {
+			m_rOwner.rigidbody.MovePosition (rPos);
+		}else {
+			m_rOwner.transform.position = rPos;
 		}
 
 		base.Step (fStepTime);

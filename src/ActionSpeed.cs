@@ -30,10 +30,9 @@ public class ActionSpeed : ActionBase {
 				fSpeed = CompAnimation.NPC_ANIM_SPEED;
 			}
 			Singleton<MessageSystem>.Ref.SendMessage ("CompAnimation.SetSpeed", m_rOwner.Id, m_rOwner.Id, fSpeed, 0f);
+			base.Step (fStepTime);
 			Stop();
 		}
-
-		base.Step (fStepTime);
 	}
 
 	public override void StartWithOwner (GObject rOwner) {

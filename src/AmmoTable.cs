@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class AmmoRecord
@@ -47,13 +48,13 @@ public class AmmoTable
                     }
                     else if(var.Key.Equals("MoveSpeed"))
                     {
-                        // float.Parse and int.Parse throw on text they cannot read. float.Parse
-                        // follows the current culture's decimal separator.
-                        rTable.m_fMoveSpeed = float.Parse(var.Value);
+                        // float.Parse and int.Parse throw on text they cannot read. Decimals are
+                        // read with a dot, whatever the device's locale.
+                        rTable.m_fMoveSpeed = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
                     else if(var.Key.Equals("MoveDistance"))
                     {
-                        rTable.m_fMoveDistance = float.Parse(var.Value);
+                        rTable.m_fMoveDistance = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
                     else if(var.Key.Equals("Reaction"))
                     {
@@ -61,7 +62,7 @@ public class AmmoTable
                     }
                     else if(var.Key.Equals("Power"))
                     {
-                        rTable.m_fPower = float.Parse(var.Value);
+                        rTable.m_fPower = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 
 
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class AnimationRecord
@@ -77,11 +78,11 @@ public class AnimationTable
                     }
                     else if(var.Key.Equals("MoveDistance"))
                     {
-                        rTable.m_fMoveDistance = float.Parse(var.Value);
+                        rTable.m_fMoveDistance = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
                     else if(var.Key.Equals("MoveSpeed"))
                     {
-                        rTable.m_fMoveSpeed = float.Parse(var.Value);
+                        rTable.m_fMoveSpeed = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
                     else if(var.Key.Equals("CollParts"))
                     {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class BuildingRecord
@@ -49,7 +50,7 @@ public class BuildingTable
                     }
                     else if(var.Key.Equals("Armor"))
                     {
-                        rTable.m_fArmor = float.Parse(var.Value);
+                        rTable.m_fArmor = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
 				}
 

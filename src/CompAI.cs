@@ -84,7 +84,7 @@ public class CompAI : CompBase {
 			rNormal.Normalize();
 			do {
 				rPos1 += rNormal;
-			}while(!m_rNavMeshAgent.CalculatePath (rPos1, rNavMeshPath));
+			}while(!m_rNavMeshAgent.CalculatePath (rPos1, rNavMeshPath) && Vector3.Dot (rPos-rPos1, rNormal) > 0f);
 		}
 
 		return rPos1;

@@ -225,8 +225,8 @@ public class CompCamera : CompBase
 				{
 				// 아니면 이동한다.
 					Vector3	vMoveDir	= fX * transform.right + fY * transform.forward;
-					vMoveDir.Normalize();
 					vMoveDir.y	= 0;
+					vMoveDir.Normalize();
 					
 					Vector3	vPos	= transform.position - vMoveDir * MOVE_SCALE * Time.deltaTime;
 					

@@ -102,7 +102,8 @@ public class CompCombatText : CompBase
         rText.GetComponent<UILabel>().color = rColor;
 
         // Send to list for management
-        m_rCombatTextList.Add(rCombatText);
+        if (!m_rCombatTextList.Contains(rCombatText))
+            m_rCombatTextList.Add(rCombatText);
 
         // Animation
         iTween.MoveBy(rText.gameObject, iTween.Hash("y", 0.2f, "easetype", iTween.EaseType.easeOutCirc,

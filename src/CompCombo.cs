@@ -143,14 +143,14 @@ public class CompCombo : CompBase
 
             for (int i = 0; i < m_rComboKeyList.Count; i++)
             {
-                // Keys stay in the list until Clear, so a mistimed press stays in the string and
-                // later matches keep failing until the combo is reset.
+                // The string starts at the oldest key within 0.5 s of the last one, so a stale
+                // press is left out.
                 if (m_rComboKeyList[m_rComboKeyList.Count - 1].m_fTime - m_rComboKeyList[i].m_fTime <
                     0.5f)
                 {
                     m_strCurCombo = string.Empty;
 
-                    for (int j = 0; j < m_rComboKeyList.Count; j++)
+                    for (int j = i; j < m_rComboKeyList.Count; j++)
                     {
                         m_strCurCombo += m_rComboKeyList[j].m_chKey;
                     }

@@ -320,11 +320,11 @@ public class CompEquipment : CompBase
             case 17:
                 {
                     int iQuantity = rItem.GetComponent<CompItem>(CompType.CT_ITEM).Quantity;
-                    Singleton<GameData>.Ref.GetGVar("SILVER").Val =  (Singleton<GameData>.Ref.GetGVar("SILVER").IVal + iQuantity).ToString();
-                    Singleton<GameData>.Ref.Save();
 
                     if (m_rOwner.Type == GObjectType.GOT_PLAYER)
                     {
+                        Singleton<GameData>.Ref.GetGVar("SILVER").Val =  (Singleton<GameData>.Ref.GetGVar("SILVER").IVal + iQuantity).ToString();
+                        Singleton<GameData>.Ref.Save();
                         Singleton<PlayerData>.Ref.Game.DisplayNotice("Spanner x" + iQuantity);
                     }
 

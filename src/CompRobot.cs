@@ -367,7 +367,8 @@ public class CompRobot : CompBase
                                 // give 10, levels 3 to 5 give 20.
                                 object[] needBodyInitData = { GObjectType.GOT_ITEM, -1, int.MaxValue, (m_iReinforce / 3 + 1) * 10 };
                                 GameObject rItemRef = PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, needBodyInitData);
-                                Singleton<MessageSystem>.Ref.SendMessage("CompItem.SetQuantity", m_rOwner.Id, rItemRef.GetInstanceID(), (m_iReinforce / 3 + 1) * 10);
+                                if (rItemRef != null)
+                                    Singleton<MessageSystem>.Ref.SendMessage("CompItem.SetQuantity", m_rOwner.Id, rItemRef.GetInstanceID(), (m_iReinforce / 3 + 1) * 10);
                             }
                             break;
                     }

@@ -56,6 +56,7 @@ public static class FuncUtil
 
         Bounds rBounds;
         Bounds rTotalBounds = new Bounds(Vector3.zero, Vector3.zero);
+        bool bFirst = true;
 
         foreach (MeshFilter rMeshFilter in rMeshFilters)
         {
@@ -65,8 +66,10 @@ public static class FuncUtil
             rSize.y *= rMeshFilter.transform.localScale.y;
             rSize.z *= rMeshFilter.transform.localScale.z;
             rBounds.size = rSize;
+            rBounds.center = rGameObject.transform.InverseTransformPoint(rMeshFilter.transform.TransformPoint(rBounds.center));
 
-            rTotalBounds.Encapsulate(rBounds);
+            if (bFirst) rTotalBounds = rBounds; else rTotalBounds.Encapsulate(rBounds);
+            bFirst = false;
         }
 
         return rTotalBounds;

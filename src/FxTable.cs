@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class FxRecord
@@ -42,7 +43,7 @@ public class FxTable
                     }
                     else if(var.Key.Equals("LifeTime"))
                     {
-                        rTable.m_fLifeTime = float.Parse(var.Value);
+                        rTable.m_fLifeTime = float.Parse(var.Value, CultureInfo.InvariantCulture);
                     }
 				}
 

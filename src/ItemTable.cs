@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ItemTable
 {
@@ -33,11 +34,11 @@ public class ItemTable
 					if (rValuePair.Key.Equals("Id")) rItemRecord.m_iId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("Name")) rItemRecord.m_strName = rValuePair.Value;
 					else if (rValuePair.Key.Equals("ComboKey")) rItemRecord.m_chComboKey = char.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("GroundOffset")) rItemRecord.m_fGroundOffset = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("GroundOffset")) rItemRecord.m_fGroundOffset = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 					else if (rValuePair.Key.Equals("Type")) rItemRecord.m_eType = (CompItem.ItemType)(int.Parse(rValuePair.Value));
-					else if (rValuePair.Key.Equals("Power")) rItemRecord.m_fPower = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("AssaultRadius")) rItemRecord.m_fAssaultRadius = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("ReloadTime")) rItemRecord.m_fReloadTime = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("Power")) rItemRecord.m_fPower = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("AssaultRadius")) rItemRecord.m_fAssaultRadius = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("ReloadTime")) rItemRecord.m_fReloadTime = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 					else if (rValuePair.Key.Equals("AmmoTid")) rItemRecord.m_iAmmoTid = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("AmmoCount")) rItemRecord.m_iAmmoCount = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("SoundTid")) rItemRecord.m_iSoundTid = int.Parse(rValuePair.Value);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class LodRecord
 {
@@ -45,11 +46,11 @@ public class LodTable
 				{
 					if (rValuePair.Key.Equals("Id")) rLodRecord.m_iId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("Name")) rLodRecord.m_strName = rValuePair.Value;
-					else if (rValuePair.Key.Equals("AssaultStartDelay")) rLodRecord.m_fAssaultStartDelay = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("AssaultEndDelay")) rLodRecord.m_fAssaultEndDelay = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("AssaultedPercent")) rLodRecord.m_fAssaultedPercent = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("DodgePercent")) rLodRecord.m_fDodgePercent = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("GuardPercent")) rLodRecord.m_fGuardPercent = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("AssaultStartDelay")) rLodRecord.m_fAssaultStartDelay = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("AssaultEndDelay")) rLodRecord.m_fAssaultEndDelay = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("AssaultedPercent")) rLodRecord.m_fAssaultedPercent = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("DodgePercent")) rLodRecord.m_fDodgePercent = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("GuardPercent")) rLodRecord.m_fGuardPercent = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 				}
 
 				// A duplicate Id throws here and leaves the table partly filled.

@@ -65,4 +65,9 @@ public class NetworkSystem : Singleton<NetworkSystem>
             OnCallback = null;
         }
     }
+
+    private void OnFailedToConnectToPhoton(DisconnectCause rCause)
+    {
+        OnConnectionFail(rCause);
+    }
 }

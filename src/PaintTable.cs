@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class PaintRecord
 {
@@ -40,10 +41,10 @@ public class PaintTable
 				{
 					if (rValuePair.Key.Equals("Id")) rPaintRecord.m_iId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("PaintId")) rPaintRecord.m_iPaintId = int.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("Red")) rPaintRecord.m_rColor.r = float.Parse(rValuePair.Value) / 255.0f;
-					else if (rValuePair.Key.Equals("Green")) rPaintRecord.m_rColor.g = float.Parse(rValuePair.Value) / 255.0f;
-					else if (rValuePair.Key.Equals("Blue")) rPaintRecord.m_rColor.b = float.Parse(rValuePair.Value) / 255.0f;
-					else if (rValuePair.Key.Equals("Alpha")) rPaintRecord.m_rColor.a = float.Parse(rValuePair.Value) / 255.0f;
+					else if (rValuePair.Key.Equals("Red")) rPaintRecord.m_rColor.r = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture) / 255.0f;
+					else if (rValuePair.Key.Equals("Green")) rPaintRecord.m_rColor.g = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture) / 255.0f;
+					else if (rValuePair.Key.Equals("Blue")) rPaintRecord.m_rColor.b = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture) / 255.0f;
+					else if (rValuePair.Key.Equals("Alpha")) rPaintRecord.m_rColor.a = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture) / 255.0f;
 					else if (rValuePair.Key.Equals("Name")) rPaintRecord.m_strName = rValuePair.Value;
 					else if (rValuePair.Key.Equals("Silver")) rPaintRecord.m_iSilver = int.Parse(rValuePair.Value);
 				}

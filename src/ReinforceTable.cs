@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ReinforceRecord
 {
@@ -43,8 +44,8 @@ public class ReinforceTable
 					// fail int.Parse.
 					if (rValuePair.Key.Equals("Id")) rReinforceRecord.m_iId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("Reinforce")) rReinforceRecord.m_iReinforce = int.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("Power")) rReinforceRecord.m_fPower = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("Armor")) rReinforceRecord.m_fArmor = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("Power")) rReinforceRecord.m_fPower = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("Armor")) rReinforceRecord.m_fArmor = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 					else if (rValuePair.Key.Equals("Silver")) rReinforceRecord.m_iSilver = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("Probability")) rReinforceRecord.m_iProbability = int.Parse(rValuePair.Value);
 				}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class RobotRecord
 {
@@ -59,13 +60,13 @@ public class RobotTable
 				{
 					if (rValuePair.Key.Equals("Id")) rRobotRecord.m_iId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("Name")) rRobotRecord.m_strName = rValuePair.Value;
-					else if (rValuePair.Key.Equals("Power")) rRobotRecord.m_fPower = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("Armor")) rRobotRecord.m_fArmor = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("MoveSpeed")) rRobotRecord.m_fMoveSpeed = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("TurnSpeed")) rRobotRecord.m_fTurnSpeed = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("JumpSpeed")) rRobotRecord.m_fJumpSpeed = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("ChaseRadius")) rRobotRecord.m_fChaseRadius = float.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("AssaultRadius")) rRobotRecord.m_fAssaultRadius = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("Power")) rRobotRecord.m_fPower = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("Armor")) rRobotRecord.m_fArmor = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("MoveSpeed")) rRobotRecord.m_fMoveSpeed = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("TurnSpeed")) rRobotRecord.m_fTurnSpeed = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("JumpSpeed")) rRobotRecord.m_fJumpSpeed = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("ChaseRadius")) rRobotRecord.m_fChaseRadius = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
+					else if (rValuePair.Key.Equals("AssaultRadius")) rRobotRecord.m_fAssaultRadius = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 					else if (rValuePair.Key.Equals("Hp")) rRobotRecord.m_iHp = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("NickName")) rRobotRecord.m_strNickName = rValuePair.Value;
 					else if (rValuePair.Key.Equals("RHand")) rRobotRecord.m_strRHand = rValuePair.Value;
@@ -80,9 +81,9 @@ public class RobotTable
 					else if (rValuePair.Key.Equals("LobbyPos"))
 					{
 						string[] ar = rValuePair.Value.Split(' ');
-						rRobotRecord.m_rLobbyPos.x = float.Parse(ar[0]);
-						rRobotRecord.m_rLobbyPos.y = float.Parse(ar[1]);
-						rRobotRecord.m_rLobbyPos.z = float.Parse(ar[2]);
+						rRobotRecord.m_rLobbyPos.x = float.Parse(ar[0], CultureInfo.InvariantCulture);
+						rRobotRecord.m_rLobbyPos.y = float.Parse(ar[1], CultureInfo.InvariantCulture);
+						rRobotRecord.m_rLobbyPos.z = float.Parse(ar[2], CultureInfo.InvariantCulture);
 					}						
 				}
 						

@@ -18,7 +18,8 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
                     DontDestroyOnLoad(rSystem);
                 }
 
-                if (FindObjectOfType(typeof(T)) == null)
+                m_rInstance = FindObjectOfType(typeof(T)) as T;
+                if (m_rInstance == null)
                 {
                     m_rInstance = new GameObject(typeof(T).ToString()).AddComponent(typeof(T)) as T;
                     m_rInstance.transform.parent = rSystem.transform;

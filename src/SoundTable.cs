@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SoundRecord
 {
@@ -51,7 +52,7 @@ public class SoundTable
                     if (rValuePair.Key.Equals("Id")) rSoundRecord.m_iId = int.Parse(rValuePair.Value);
                     else if (rValuePair.Key.Equals("SoundId")) rSoundRecord.m_iSoundId = int.Parse(rValuePair.Value);
                     else if (rValuePair.Key.Equals("Name")) rSoundRecord.m_strName = rValuePair.Value;
-                    else if (rValuePair.Key.Equals("Volume")) rSoundRecord.m_fVolume = float.Parse(rValuePair.Value);
+                    else if (rValuePair.Key.Equals("Volume")) rSoundRecord.m_fVolume = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
                 }
 
                 if (m_rSoundTable.ContainsKey(rSoundRecord.m_iId) == false) m_rSoundTable.Add(rSoundRecord.m_iId, new Dictionary<int, SoundRecord>());

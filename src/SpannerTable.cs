@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SpannerRecord
 {
@@ -42,7 +43,7 @@ public class SpannerTable
 					else if (rValuePair.Key.Equals("SpannerId")) rSpannerRecord.m_iSpannerId = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("ProductId")) rSpannerRecord.m_strProductId = rValuePair.Value;
 					else if (rValuePair.Key.Equals("Quantity")) rSpannerRecord.m_iQuantity = int.Parse(rValuePair.Value);
-					else if (rValuePair.Key.Equals("Price")) rSpannerRecord.m_fPrice = float.Parse(rValuePair.Value);
+					else if (rValuePair.Key.Equals("Price")) rSpannerRecord.m_fPrice = float.Parse(rValuePair.Value, CultureInfo.InvariantCulture);
 				}
 
 				if (m_rSpannerTable.ContainsKey(rSpannerRecord.m_iId) == false) m_rSpannerTable.Add(rSpannerRecord.m_iId, new Dictionary<int, SpannerRecord>());

@@ -266,7 +266,7 @@ public class UILobby : MonoBehaviour
                 // The master picks the scene; others read the master's VilTid so everyone loads
                 // the same one.
                 int iVilTid = PhotonNetwork.isMasterClient ? Random.Range(8, 12) : (int)PhotonNetwork.masterClient.customProperties["VilTid"];
-                PhotonNetwork.player.customProperties["VilTid"] = iVilTid;
+                PhotonNetwork.player.SetCustomProperties(new Hashtable() { { "VilTid", iVilTid } });
 
                 StartCoroutine("FadeOut", iVilTid);
                 break;

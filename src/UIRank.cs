@@ -89,6 +89,7 @@ public class UIRank : MonoBehaviour
     {
         if (m_rScrollBar != null)
             m_rScrollBar.scrollValue = 0.0f;
+        StopCoroutine("GetScore");
         if (strSelectedItem == "Coliseum (Solo)")
         {
             StartCoroutine("GetScore", 0); 

@@ -23,6 +23,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Singleton_AfterQuitTakesTheInstanceStillInTheScene()
+		{
+			Boot();
+			TableSystem rTables = Singleton<TableSystem>.Ref;
+			UnityEngine.Engine.Broadcast("OnApplicationQuit");
+			Assert.Same(rTables, Singleton<TableSystem>.Ref);
+		}
+
+		[Fact]
 		public void Save_EveryVariableAndOwnedRobotSurvivesRestart()
 		{
 			Boot();

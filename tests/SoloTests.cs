@@ -198,6 +198,10 @@ namespace Game.Tests
 
 			Run("tap Punch", "tap Punch", "wait 0.7");
 			Assert.Equal(StateStand.Ref, State(Player));
+
+			Send("CompCombo.AddComboKey", Player, 'X');
+			Run("wait 1", "tap Punch");
+			Assert.Equal("Punch01", rAnimation.AnimName);
 		}
 
 		[Fact]
@@ -221,7 +225,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ActionSequence_RunsTwoActionsInOrder()
+		public void Actions_SequenceRunsTwoInOrderAndTheEndTellsTheOwner()
 		{
 			StartSolo();
 			Vector3 a = Player.transform.position, b = a + Vector3.forward * 2, c = b + Vector3.right * 2;
@@ -231,6 +235,13 @@ namespace Game.Tests
 			Assert.True(Player.transform.position.z > a.z + 1f && Player.transform.position.x < a.x + 0.1f);
 			Run("wait 1");
 			Assert.True(Vector3.Distance(Player.transform.position, c) < 0.3f);
+
+			ActionBase rSpeed = ActionSpeed.Create(0f, 0.06f);
+			GObject rEnded = null;
+			rSpeed.OnActionEnd = o => rEnded = o;
+			Singleton<MessageSystem>.Ref.SendMessage("CompAction.RunAction", Player.Id, Player.Id, rSpeed);
+			Run("wait 0.2");
+			Assert.Equal(Player, rEnded);
 		}
 	
 		[Fact]
@@ -270,6 +281,7 @@ namespace Game.Tests
 			Assert.Equal(100 + 200 + 300 + 400, Hp(Player));
 			Assert.Equal(120f, rRobot.Power);
 			Assert.Equal(40f, rRobot.Armor);
+			Send("CompEquipment.Equip", Npcs[0], DropItem(17, 5).GetComponent<GObject>());
 			Assert.Equal("1005", Var("SILVER").Val);
 			Boot();
 			Assert.Equal("1005", Var("SILVER").Val);

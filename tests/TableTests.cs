@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -104,6 +105,28 @@ namespace Game.Tests
 			rWave.LoadFromTextAsset(Text("Id\tRobotList\tItemList\tReinforceList", "4\t0 1\t-1 6\t2 3"));
 			Assert.Equal(new[] { 0, 1 }, rWave.m_rWaveTable[4].m_rRobotList);
 			Assert.Equal(new[] { -1, 6 }, rWave.m_rWaveTable[4].m_rItemList);
+		}
+
+		[Fact]
+		public void Loaders_ReadDotDecimalsUnderACommaLocale()
+		{
+			CultureInfo rOld = CultureInfo.CurrentCulture, rComma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			rComma.NumberFormat.NumberDecimalSeparator = ",";
+			rComma.NumberFormat.NumberGroupSeparator = ".";
+			CultureInfo.CurrentCulture = rComma;
+			try
+			{
+				SoundTable rSound = new SoundTable();
+				rSound.LoadFromTextAsset(Text("Id\tSoundId\tVolume", "1\t7\t0.8"));
+				Assert.Equal(0.8f, rSound.m_rSoundTable[1][7].m_fVolume);
+				AmmoTable rAmmo = new AmmoTable();
+				rAmmo.LoadFromTextAsset(Text("Id\tMoveSpeed", "1\t12.5"));
+				Assert.Equal(12.5f, rAmmo.m_rAmmoTable[1].m_fMoveSpeed);
+				AnimationTable rAnimation = new AnimationTable();
+				rAnimation.LoadFromTextAsset(Text("Id\tName\tMoveDistance", "3\tKick01\t0.5"));
+				Assert.Equal(0.5f, rAnimation.m_rAnimationTable[3]["Kick01"].m_fMoveDistance);
+			}
+			finally { CultureInfo.CurrentCulture = rOld; }
 		}
 	}
 }
