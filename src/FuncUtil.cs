@@ -56,7 +56,6 @@ public static class FuncUtil
 
         Bounds rBounds;
         Bounds rTotalBounds = new Bounds(Vector3.zero, Vector3.zero);
-        bool bFirst = true;
 
         foreach (MeshFilter rMeshFilter in rMeshFilters)
         {
@@ -68,8 +67,7 @@ public static class FuncUtil
             rBounds.size = rSize;
             rBounds.center = rGameObject.transform.InverseTransformPoint(rMeshFilter.transform.TransformPoint(rBounds.center));
 
-            if (bFirst) rTotalBounds = rBounds; else rTotalBounds.Encapsulate(rBounds);
-            bFirst = false;
+            if (rMeshFilter == rMeshFilters[0]) rTotalBounds = rBounds; else rTotalBounds.Encapsulate(rBounds);
         }
 
         return rTotalBounds;
