@@ -3,7 +3,7 @@ using UnityEngine;
 public class ActionShake : ActionBase {
 
 	private Vector3 m_rStartAmplitude;
-	private Vector3 m_rCurrentApmplitude;
+	private Vector3 m_rCurrentAmplitude;
 	private Vector3 m_rLastPos = Vector3.zero;
 
 	public static ActionShake Create (Vector3 rAmplitude, float fDurationTime) {
@@ -14,7 +14,7 @@ public class ActionShake : ActionBase {
 	
 	public void Init (Vector3 rAmplitude, float fDurationTime) {
 		base.Init (fDurationTime);
-		m_rStartAmplitude = m_rCurrentApmplitude = rAmplitude;
+		m_rStartAmplitude = m_rCurrentAmplitude = rAmplitude;
 	}
 	
 	public override void Step (float fStepTime) {
@@ -23,10 +23,10 @@ public class ActionShake : ActionBase {
 		}
 
 		float fWeight = 1f-fStepTime;
-		m_rCurrentApmplitude = m_rStartAmplitude*fWeight;
+		m_rCurrentAmplitude = m_rStartAmplitude*fWeight;
 
 		Vector3 rPos = m_rOwner.transform.position;
-		Vector3 rRandPos = m_rCurrentApmplitude*Random.Range(0f, 1f)*2f-m_rCurrentApmplitude;
+		Vector3 rRandPos = m_rCurrentAmplitude*Random.Range(0f, 1f)*2f-m_rCurrentAmplitude;
 		m_rOwner.transform.position = rPos-m_rLastPos+rRandPos;
 		m_rLastPos = rRandPos;
 

@@ -74,10 +74,10 @@ public class CompAnimation : CompBase {
 		}
 	}
 
-	private int m_iSountTid = -1;					// 사운드 TID
+	private int m_iSoundTid = -1;					// 사운드 TID
 	public int SoundTid {
 		get {
-			return m_iSountTid;
+			return m_iSoundTid;
 		}
 	}
 
@@ -164,7 +164,7 @@ public class CompAnimation : CompBase {
 		m_fMoveDistance = rAnimRecord.m_fMoveDistance;
 		m_fMoveSpeed = rAnimRecord.m_fMoveSpeed;
 		m_strCollParts = rAnimRecord.m_strCollParts;
-		m_iSountTid = rAnimRecord.m_iSoundTid;
+		m_iSoundTid = rAnimRecord.m_iSoundTid;
 		m_fCurrentFrame = m_iStartFrame;
 
 		if (m_rOwner.PhotonView.isMine) {

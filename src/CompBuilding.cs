@@ -6,7 +6,7 @@ public class CompBuilding : CompBase
 	
 	// Private Fields
 	Bounds												m_rMeshBounds;
-	List<Material>										m_rMaterialNameList = new List<Material>();
+	List<Material>										m_rMaterialList = new List<Material>();
 	Shader												m_rDiffuse	= null;
 	Shader												m_rVertexLitZ	= null;
 	
@@ -35,8 +35,8 @@ public class CompBuilding : CompBase
 			if( rRenderer == null )			continue;
 			if( rRenderer.material == null )	continue;
 			if( rRenderer.material.shader == null )	continue;
-			if( rRenderer.material.shader.name == "Diffuse" && !m_rMaterialNameList.Contains(rRenderer.material) )
-				m_rMaterialNameList.Add ( rRenderer.material );
+			if( rRenderer.material.shader.name == "Diffuse" && !m_rMaterialList.Contains(rRenderer.material) )
+				m_rMaterialList.Add ( rRenderer.material );
 		}
 	}
 	
@@ -77,7 +77,7 @@ public class CompBuilding : CompBase
 			}
 			else
 			{
-				if( m_rMaterialNameList.Contains( rRenderer.material ) )
+				if( m_rMaterialList.Contains( rRenderer.material ) )
 					rRenderer.material.shader = m_rVertexLitZ;
 					
 				iTween.Stop( rRenderer.gameObject );
@@ -98,7 +98,7 @@ public class CompBuilding : CompBase
 		if( rRenderer.material == null )
 			return;
 		
-		if( m_rMaterialNameList.Contains( rRenderer.material ) == false )
+		if( m_rMaterialList.Contains( rRenderer.material ) == false )
 			return;			
 		
 		rRenderer.material.shader = m_rDiffuse;

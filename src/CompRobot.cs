@@ -331,8 +331,8 @@ public class CompRobot : CompBase
                                     v3ItemPos.y = FuncUtil.GetGroundHeight(v3ItemPos.x, v3ItemPos.z) + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_fGroundOffset;
                                     // Item 17 is given quantity 40 and every other item quantity
                                     // 1.
-                                    object[] needBodyInitData = { GObjectType.GOT_ITEM, -1, int.MaxValue, (iGiftTid != 17) ? 1 : 40 };
-                                    PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, needBodyInitData);
+                                    object[] rInstanceData = { GObjectType.GOT_ITEM, -1, int.MaxValue, (iGiftTid != 17) ? 1 : 40 };
+                                    PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, rInstanceData);
                                 }
                                 break;
                         }
@@ -354,8 +354,8 @@ public class CompRobot : CompBase
                                 {
                                     Vector3 v3ItemPos = v3CurPos;
                                     v3ItemPos.y = FuncUtil.GetGroundHeight(v3ItemPos.x, v3ItemPos.z) + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_fGroundOffset;
-                                    object[] needBodyInitData = { GObjectType.GOT_ITEM, -1, int.MaxValue, 1 };
-                                    PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, needBodyInitData);
+                                    object[] rInstanceData = { GObjectType.GOT_ITEM, -1, int.MaxValue, 1 };
+                                    PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, rInstanceData);
                                 }
                             }
                             break;
@@ -365,8 +365,8 @@ public class CompRobot : CompBase
                                 v3ItemPos.y = FuncUtil.GetGroundHeight(v3ItemPos.x, v3ItemPos.z) + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_fGroundOffset;
                                 // Quantity grows by 10 for every 3 reinforce levels: levels 0 to 2
                                 // give 10, levels 3 to 5 give 20.
-                                object[] needBodyInitData = { GObjectType.GOT_ITEM, -1, int.MaxValue, (m_iReinforce / 3 + 1) * 10 };
-                                GameObject rItemRef = PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, needBodyInitData);
+                                object[] rInstanceData = { GObjectType.GOT_ITEM, -1, int.MaxValue, (m_iReinforce / 3 + 1) * 10 };
+                                GameObject rItemRef = PhotonNetwork.InstantiateSceneObject("Objects/Item/" + Singleton<TableSystem>.Ref.ItemTable[iGiftTid].m_strName, v3ItemPos, Quaternion.identity, 0, rInstanceData);
                                 if (rItemRef != null)
                                     Singleton<MessageSystem>.Ref.SendMessage("CompItem.SetQuantity", m_rOwner.Id, rItemRef.GetInstanceID(), (m_iReinforce / 3 + 1) * 10);
                             }
@@ -385,14 +385,14 @@ public class CompRobot : CompBase
                         // has no next wave, the current wave id is passed again.
                         if (Singleton<WaveSystem>.Ref.NpcList.Count <= 0)
                         {
-                            int iNexWaveTid = Singleton<GameData>.Ref.GetGVar("WAVE").IVal + 1;
-                            if (Singleton<TableSystem>.Ref.WaveTable.ContainsKey(iNexWaveTid) == false)
+                            int iNextWaveTid = Singleton<GameData>.Ref.GetGVar("WAVE").IVal + 1;
+                            if (Singleton<TableSystem>.Ref.WaveTable.ContainsKey(iNextWaveTid) == false)
                             {
                                 Singleton<WaveSystem>.Ref.StartCoroutine("Next", Singleton<GameData>.Ref.GetGVar("WAVE").IVal);
                             }
                             else
                             {
-                                Singleton<WaveSystem>.Ref.StartCoroutine("Next", iNexWaveTid);
+                                Singleton<WaveSystem>.Ref.StartCoroutine("Next", iNextWaveTid);
                             }
                         }
                     }

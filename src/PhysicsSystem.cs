@@ -42,7 +42,7 @@ public class PhysicsSystem : Singleton<PhysicsSystem>
     {
         // Any layer outside the aware mask is switched off. Default is added first, so its own
         // mask never applies, and each later layer that does not list LMT_DEFAULT ignores it.
-        LayerMaskType iIgnoreMask = LayerMaskType.LMT_ALL & ~eAwareLayerMask;
+        LayerMaskType eIgnoreMask = LayerMaskType.LMT_ALL & ~eAwareLayerMask;
 
         // A layer is never compared with itself, because it joins the list only after this loop.
         // Same-layer collision is left unchanged.
@@ -50,7 +50,7 @@ public class PhysicsSystem : Singleton<PhysicsSystem>
         {
             // Any shared bit counts, so an entry whose mask spans several bits is ignored if even
             // one of them falls outside the aware set.
-            if((iIgnoreMask & m_rLayerNameMaskList[i].m_eLayerMask) > LayerMaskType.LMT_NONE)
+            if((eIgnoreMask & m_rLayerNameMaskList[i].m_eLayerMask) > LayerMaskType.LMT_NONE)
             {
                 // Collisions are only ever switched off here. Clear empties the list but leaves
                 // the physics settings as they are.

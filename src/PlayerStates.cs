@@ -40,22 +40,22 @@ public class StateDodge : StateBase
         {
             // The velocity is negated because the dodge path runs behind the character; facing the
             // reversed velocity keeps the front toward where it came from.
-            UnityEngine.Vector3 v = -rAI.NavMeshAgent.velocity;
-            v.y = 0;
+            UnityEngine.Vector3 rDir = -rAI.NavMeshAgent.velocity;
+            rDir.y = 0;
             // A stopped agent gives a zero vector after Normalize, and the check below skips
             // turning in that case.
-            v.Normalize();
-            if (v != UnityEngine.Vector3.zero)
+            rDir.Normalize();
+            if (rDir != UnityEngine.Vector3.zero)
             {
-                float fAngle = rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).TurnSpeed * UnityEngine.Time.deltaTime;
-                float fAngleDiff = MathUtil.AngleAroundAxis(rOwner.transform.forward, v, UnityEngine.Vector3.up);
+                float fTurnSpeed = rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).TurnSpeed * UnityEngine.Time.deltaTime;
+                float fAngleDiff = MathUtil.AngleAroundAxis(rOwner.transform.forward, rDir, UnityEngine.Vector3.up);
                 // Once the remaining angle is within one frame's turn budget the turn is dropped
                 // to zero, which stops jitter around the target heading.
-                if (UnityEngine.Mathf.Abs(fAngleDiff) <= fAngle) fAngleDiff = 0;
+                if (UnityEngine.Mathf.Abs(fAngleDiff) <= fTurnSpeed) fAngleDiff = 0;
                 // The Euler angle is the signed difference multiplied by the frame budget, not
                 // clamped to it; with TurnSpeed 5 and deltaTime 0.02 the budget is 0.1, so a 90
                 // degree gap turns 9 degrees this frame.
-                rOwner.transform.rotation *= UnityEngine.Quaternion.Euler(UnityEngine.Vector3.up * fAngleDiff * fAngle);
+                rOwner.transform.rotation *= UnityEngine.Quaternion.Euler(UnityEngine.Vector3.up * fAngleDiff * fTurnSpeed);
             }
             // On reaching the destination, combat re-evaluates the target and picks the next
             // state.

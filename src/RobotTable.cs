@@ -80,10 +80,10 @@ public class RobotTable
 					else if (rValuePair.Key.Equals("AmmoTid")) rRobotRecord.m_iAmmoTid = int.Parse(rValuePair.Value);
 					else if (rValuePair.Key.Equals("LobbyPos"))
 					{
-						string[] ar = rValuePair.Value.Split(' ');
-						rRobotRecord.m_rLobbyPos.x = float.Parse(ar[0], CultureInfo.InvariantCulture);
-						rRobotRecord.m_rLobbyPos.y = float.Parse(ar[1], CultureInfo.InvariantCulture);
-						rRobotRecord.m_rLobbyPos.z = float.Parse(ar[2], CultureInfo.InvariantCulture);
+						string[] arrLobbyPos = rValuePair.Value.Split(' ');
+						rRobotRecord.m_rLobbyPos.x = float.Parse(arrLobbyPos[0], CultureInfo.InvariantCulture);
+						rRobotRecord.m_rLobbyPos.y = float.Parse(arrLobbyPos[1], CultureInfo.InvariantCulture);
+						rRobotRecord.m_rLobbyPos.z = float.Parse(arrLobbyPos[2], CultureInfo.InvariantCulture);
 					}						
 				}
 						

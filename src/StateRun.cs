@@ -45,15 +45,15 @@ public class StateRun : StateBase
                 CompAI rAI = rOwner.GetComponent<CompAI>(CompType.CT_AI);
                 if (rAI.enabled == true)
                 {
-                    UnityEngine.Vector3 v = rAI.NavMeshAgent.velocity;
-                    v.y = 0;
-                    v.Normalize();
-                    if (v != UnityEngine.Vector3.zero)
+                    UnityEngine.Vector3 rDir = rAI.NavMeshAgent.velocity;
+                    rDir.y = 0;
+                    rDir.Normalize();
+                    if (rDir != UnityEngine.Vector3.zero)
                     {
-                        float fAngle = rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).TurnSpeed * UnityEngine.Time.deltaTime;
-                        float fAngleDiff = MathUtil.AngleAroundAxis(rOwner.transform.forward, v, UnityEngine.Vector3.up);
-                        if (UnityEngine.Mathf.Abs(fAngleDiff) <= fAngle) fAngleDiff = 0;
-                        rOwner.transform.rotation *= UnityEngine.Quaternion.Euler(UnityEngine.Vector3.up * fAngleDiff * fAngle);
+                        float fTurnSpeed = rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).TurnSpeed * UnityEngine.Time.deltaTime;
+                        float fAngleDiff = MathUtil.AngleAroundAxis(rOwner.transform.forward, rDir, UnityEngine.Vector3.up);
+                        if (UnityEngine.Mathf.Abs(fAngleDiff) <= fTurnSpeed) fAngleDiff = 0;
+                        rOwner.transform.rotation *= UnityEngine.Quaternion.Euler(UnityEngine.Vector3.up * fAngleDiff * fTurnSpeed);
                     }
                     if (UnityEngine.Vector3.Distance(rOwner.transform.position, rAI.NavMeshAgent.destination) <= rAI.NavMeshAgent.stoppingDistance)
                     {

@@ -29,25 +29,25 @@ public class UIReinforce : UIScrollList
         UIGrid rGrid = gameObject.GetComponentInChildren<UIGrid>();
         UIDraggablePanel rDraggablePanel =
             gameObject.GetComponentInChildren<UIDraggablePanel>();
-        GameObject rReinforceListItem2 = null;
+        GameObject rListItem = null;
         
         foreach (KeyValuePair<int, RVar> rPair in Singleton<GameData>.Ref.GetRVar)
         {
-            rReinforceListItem2 = (GameObject)
+            rListItem = (GameObject)
                 Instantiate(Resources.Load("UI/Lobby/ReinforceListItem"));
-            rReinforceListItem2.transform.parent = rGrid.transform;
-            rReinforceListItem2.transform.localPosition = Vector3.zero;
-            rReinforceListItem2.transform.localRotation = Quaternion.identity;
-            rReinforceListItem2.transform.localScale = Vector3.one;
-             rReinforceListItem2.GetComponent<UIDragPanelContents>().
+            rListItem.transform.parent = rGrid.transform;
+            rListItem.transform.localPosition = Vector3.zero;
+            rListItem.transform.localRotation = Quaternion.identity;
+            rListItem.transform.localScale = Vector3.one;
+             rListItem.GetComponent<UIDragPanelContents>().
                 draggablePanel = rDraggablePanel;
-            rReinforceListItem2.GetComponent<UIButtonMessage>().target = gameObject;
-            rReinforceListItem2.GetComponent<UIReinforceListItem>().m_rScrollList = this;
-            rReinforceListItem2.GetComponent<UIReinforceListItem>().SetRobot(rPair.Key);
-            rReinforceListItem2.GetComponent<UIReinforceListItem>().
+            rListItem.GetComponent<UIButtonMessage>().target = gameObject;
+            rListItem.GetComponent<UIReinforceListItem>().m_rScrollList = this;
+            rListItem.GetComponent<UIReinforceListItem>().SetRobot(rPair.Key);
+            rListItem.GetComponent<UIReinforceListItem>().
                 SetReinforce(rPair.Value.Reinforce + 1);
             if(m_rDefaultSelectedItem == null)
-                m_rDefaultSelectedItem = rReinforceListItem2;
+                m_rDefaultSelectedItem = rListItem;
         }
         rGrid.Reposition();
     }

@@ -24,9 +24,9 @@ public class UIReloadBar : MonoBehaviour
 
     public void SetReload(object rObject)
     {
-        object[] rTemp = (object[])rObject;
-        m_rText.text = (string)rTemp[0];
+        object[] rData = (object[])rObject;
+        m_rText.text = (string)rData[0];
         m_fCurTime = 0.0f;
-        m_fEndTime = (float)rTemp[1];
+        m_fEndTime = (float)rData[1];
     }
 }

@@ -19,27 +19,27 @@ public class UIScoreBoard : MonoBehaviour
         // skipped without error.
         if(Singleton<PlayerData>.Ref.Game.PhotonPlayerDic.Count > 0)
         {
-            foreach(KeyValuePair< int, PhotonPlayer > kVP in Singleton<PlayerData>.Ref.Game.PhotonPlayerDic)
+            foreach(KeyValuePair< int, PhotonPlayer > rPair in Singleton<PlayerData>.Ref.Game.PhotonPlayerDic)
             {
-                GObject rGObject = Singleton<GObjectSystem>.Ref.GetGObjectById(kVP.Key);
+                GObject rGObject = Singleton<GObjectSystem>.Ref.GetGObjectById(rPair.Key);
                 if(rGObject == null) continue;
 
                 CompRobot rCompRobot = rGObject.GetComponent< CompRobot >(CompType.CT_ROBOT);
                 CompScore rCompScore = rGObject.GetComponent< CompScore >(CompType.CT_SCORE);
 
-                Robot rTemp         = new Robot();
-                rTemp.m_iId         = rGObject.Id;
-                rTemp.m_iTeamId     = rCompRobot.TeamId;
-                rTemp.m_strNickname = rCompRobot.Nickname;
-                rTemp.m_fScore      = rCompScore.Score;
+                Robot rRobot         = new Robot();
+                rRobot.m_iId         = rGObject.Id;
+                rRobot.m_iTeamId     = rCompRobot.TeamId;
+                rRobot.m_strNickname = rCompRobot.Nickname;
+                rRobot.m_fScore      = rCompScore.Score;
 
-                if(iWinTeamId == rTemp.m_iTeamId)
+                if(iWinTeamId == rRobot.m_iTeamId)
                 {
-                    rWinnerList.Add(rTemp);
+                    rWinnerList.Add(rRobot);
                 }
                 else
                 {
-                    rLoserList.Add(rTemp);
+                    rLoserList.Add(rRobot);
                 }
             }
         }

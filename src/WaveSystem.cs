@@ -20,9 +20,9 @@ public class WaveSystem : Singleton<WaveSystem>
 
     void Awake()
     {
-        foreach(KeyValuePair< int, RobotRecord > kVP in Singleton<TableSystem>.Ref.RobotTable)
+        foreach(KeyValuePair< int, RobotRecord > rPair in Singleton<TableSystem>.Ref.RobotTable)
         {
-            m_rObjectPoolDic.Add(kVP.Key, new ObjectPool(Singleton<PlayerData>.Ref.Game.transform, delegate(object rUserData)
+            m_rObjectPoolDic.Add(rPair.Key, new ObjectPool(Singleton<PlayerData>.Ref.Game.transform, delegate(object rUserData)
             {
                 // Pooled robots are created over the network as NPCs; rUserData must be the robot
                 // tid as a boxed int.
@@ -63,9 +63,9 @@ public class WaveSystem : Singleton<WaveSystem>
         for(int i = 1; i < rSpawnList.Count; ++i)
         {
             Transform rTemp = rSpawnList[i];
-            int       r     = Random.Range(i, rSpawnList.Count);
-            rSpawnList[i]   = rSpawnList[r];
-            rSpawnList[r]   = rTemp;
+            int       iRand = Random.Range(i, rSpawnList.Count);
+            rSpawnList[i]   = rSpawnList[iRand];
+            rSpawnList[iRand] = rTemp;
         }
 
         WaveRecord rRecord = Singleton<TableSystem>.Ref.WaveTable[iWaveId];

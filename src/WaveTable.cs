@@ -12,44 +12,44 @@ public class WaveTable
 	/// </summary>
 	public bool LoadFromTextAsset(TextAsset rAsset)
 	{
-		Dictionary<int, Dictionary<string, string>> rRootsRaw = new Dictionary<int, Dictionary<string, string>>();
+		Dictionary<int, Dictionary<string, string>> rTableDic = new Dictionary<int, Dictionary<string, string>>();
 
 		// Returns false without touching m_rWaveTable when parsing fails.
-		if (TableParser.LoadFromTextAsset(rAsset, "\t", ref rRootsRaw))
+		if (TableParser.LoadFromTextAsset(rAsset, "\t", ref rTableDic))
 		{
-			foreach (KeyValuePair<int, Dictionary<string, string>> rPair in rRootsRaw)
+			foreach (KeyValuePair<int, Dictionary<string, string>> rPair in rTableDic)
 			{
 				WaveRecord rRecord = new WaveRecord();
 
-				foreach (KeyValuePair<string, string> rRowRaw in rPair.Value)
+				foreach (KeyValuePair<string, string> rValuePair in rPair.Value)
 				{
-					if (rRowRaw.Key.Equals("Id"))
+					if (rValuePair.Key.Equals("Id"))
 					{
-						rRecord.m_iId = int.Parse(rRowRaw.Value);
+						rRecord.m_iId = int.Parse(rValuePair.Value);
 					}
-					else if (rRowRaw.Key.Equals("RobotList"))
+					else if (rValuePair.Key.Equals("RobotList"))
 					{
 						// List cells are space-separated ints, e.g. "3 5 7" gives 3, 5, 7; a
 						// double space or empty cell makes int.Parse throw.
-						string[] rStringArray = rRowRaw.Value.Split(' ');
+						string[] rStringArray = rValuePair.Value.Split(' ');
 
 						for (int i = 0; i < rStringArray.Length; i++)
 						{
 							rRecord.m_rRobotList.Add(int.Parse(rStringArray[i]));
 						}
 					}
-					else if (rRowRaw.Key.Equals("ItemList"))
+					else if (rValuePair.Key.Equals("ItemList"))
 					{
-						string[] rStringArray = rRowRaw.Value.Split(' ');
+						string[] rStringArray = rValuePair.Value.Split(' ');
 
 						for (int i = 0; i < rStringArray.Length; i++)
 						{
 							rRecord.m_rItemList.Add(int.Parse(rStringArray[i]));
 						}
 					}
-					else if (rRowRaw.Key.Equals("ReinforceList"))
+					else if (rValuePair.Key.Equals("ReinforceList"))
 					{
-						string[] rStringArray = rRowRaw.Value.Split(' ');
+						string[] rStringArray = rValuePair.Value.Split(' ');
 
 						for (int i = 0; i < rStringArray.Length; i++)
 						{
