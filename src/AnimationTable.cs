@@ -74,7 +74,7 @@ public class AnimationTable
                     {
                         // Any positive integer means looping, while 0 or a negative value means
                         // not. Text such as "true" throws.
-                        rTable.m_bLoop = int.Parse(var.Value) > 0 ? true : false;
+                        rTable.m_bLoop = int.Parse(var.Value) > 0;
                     }
                     else if(var.Key.Equals("MoveDistance"))
                     {

@@ -39,7 +39,7 @@ public class StateAssault : StateBase
 			CompRobot pRobot = rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT);
 			// Delay is random within the start/end delays of the LodTable row at Reinforce/3,
 			// using integer division, so Reinforce 0-2 reads row 0 and 3-5 reads row 1.
-			Singleton<MessageSystem>.Ref.SendMessage("CompFSM.StateMsg", rOwner.Id, rOwner.Id, null, Random.Range(Singleton<TableSystem>.Ref.LodTable[(int)pRobot.Reinforce/3].m_fAssaultStartDelay, Singleton<TableSystem>.Ref.LodTable[(int)pRobot.Reinforce/3].m_fAssaultEndDelay));
+			Singleton<MessageSystem>.Ref.SendMessage("CompFSM.StateMsg", rOwner.Id, rOwner.Id, null, Random.Range(Singleton<TableSystem>.Ref.LodTable[pRobot.Reinforce/3].m_fAssaultStartDelay, Singleton<TableSystem>.Ref.LodTable[pRobot.Reinforce/3].m_fAssaultEndDelay));
 			CompCombat pCombat = rOwner.GetComponent<CompCombat>(CompType.CT_COMBAT);
 			// Remembers who the assault began against, so OnAnimEnd can tell whether the target
 			// changed mid-combo.
@@ -227,7 +227,7 @@ public class StateAssault : StateBase
 				{
 					// Random.Range(0, 100) yields 0-99, so a m_fDodgePercent of 30 gives a 30%
 					// chance.
-					if(Random.Range(0, 100) < Singleton<TableSystem>.Ref.LodTable[(int)rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).Reinforce/3].m_fDodgePercent)
+					if(Random.Range(0, 100) < Singleton<TableSystem>.Ref.LodTable[rOwner.GetComponent<CompRobot>(CompType.CT_ROBOT).Reinforce/3].m_fDodgePercent)
 					{
 						Singleton<MessageSystem>.Ref.SendMessage("CompFSM.ChangeState", rOwner.Id, rOwner.Id, StateDodge.Ref, 0f);
 					}

@@ -26,9 +26,8 @@ public class RVar
 	#region Constructor
 	public RVar()
 	{
-		List<int> rList = new List<int>();
-		rList.Add(0);
-		m_rPaintList = rList;
+		m_rPaintList = new List<int>();
+		m_rPaintList.Add(0);
 	}
 	#endregion
 }

@@ -96,7 +96,7 @@ public class UIBattle : MonoBehaviour
 				// scrolls to 4/5 = 0.8.
 				if(iOwnRobotIndex > 2)
 				{
-					rDraggablePanel.SetDragAmount(0f, (float)iOwnRobotIndex / (float)iOwnRobotCount, false);
+					rDraggablePanel.SetDragAmount(0f, (float)iOwnRobotIndex / iOwnRobotCount, false);
 				}
 			}
 		}

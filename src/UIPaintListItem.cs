@@ -34,7 +34,7 @@ public class UIPaintListItem : MonoBehaviour
 
 	public void OnSelectItem(bool bSelect)
 	{
-		m_rBg.GetComponent<UISlicedSprite>().spriteName = bSelect ? "ListItemBG_Red" : "ListItemBG_White";
+		m_rBg.spriteName = bSelect ? "ListItemBG_Red" : "ListItemBG_White";
 
 		if(bSelect)
 		{

@@ -39,7 +39,7 @@ public class UIReinforceListItem : MonoBehaviour
 
     public void OnSelectItem(bool bSelect)
     {
-        m_rBg.GetComponent<UISlicedSprite>().spriteName = !bSelect ? "ListItemBG_White" : "ListItemBG_Red";
+        m_rBg.spriteName = !bSelect ? "ListItemBG_White" : "ListItemBG_Red";
         if (bSelect)
         {
             object[] rObject = new object[3];

@@ -29,7 +29,7 @@ public class UIScoreListItem : MonoBehaviour
     public void SetTeamId(int iTeamId)
     {
         // Team 0 gets blue; any other team id gets red.
-        m_rBg.GetComponent< UISlicedSprite >().spriteName = (iTeamId == 0) ? "ListItemBG_DarkBlue" : "ListItemBG_DarkRed";
+        m_rBg.spriteName = (iTeamId == 0) ? "ListItemBG_DarkBlue" : "ListItemBG_DarkRed";
     }
 
     public void SetNickname(string strNickname)
@@ -48,7 +48,7 @@ public class UIScoreListItem : MonoBehaviour
 
         // Relies on SetCheck having run first. Each call adds to the saved SILVER, so a repeated
         // call pays again.
-        if(true == m_rCheck.activeSelf)
+        if(m_rCheck.activeSelf)
         {
             Singleton<GameData>.Ref.GetGVar("SILVER").Val = (Singleton<GameData>.Ref.GetGVar("SILVER").IVal + iSpanner).ToString();
             Singleton<GameData>.Ref.Save();

@@ -10,7 +10,7 @@ public class UISoloListItem : UIBattleListItem
         base.Start();
 
         // The reset button is active only from the tenth stored wave on (stored value 10 or more).
-        m_rReset.enabled = (Singleton<GameData>.Ref.GetGVar("WAVE").IVal < 10) ? false : true;
+        m_rReset.enabled = Singleton<GameData>.Ref.GetGVar("WAVE").IVal >= 10;
 
         // WAVE is stored 0-based, so it is shown plus one.
         m_rWave.text = "Wave " + (Singleton<GameData>.Ref.GetGVar("WAVE").IVal + 1).ToString();
