@@ -406,7 +406,7 @@ public class CompEquipment : CompBase
 
         yield return new WaitForSeconds(ITEM_EFFECT_DURATION_TIME);
 
-        Singleton<MessageSystem>.Ref.SendMessage("CompAnimation.SetSpeed", m_rOwner.Id, m_rOwner.Id, 0.8333333f);
+        Singleton<MessageSystem>.Ref.SendMessage("CompAnimation.SetSpeed", m_rOwner.Id, m_rOwner.Id, CompAnimation.ANIM_SPEED);
         Singleton<MessageSystem>.Ref.SendMessage("CompRobot.SetMoveSpeed", m_rOwner.Id, m_rOwner.Id, fMoveSpeed);
     }
 }

@@ -481,6 +481,6 @@ public class CompRobot : CompBase
         Instantiate(Resources.Load("Objects/Fx/F07"), v3SpawnPos, qSpawnRot);
 
         // 播放復活聲音
-        Singleton<SoundSystem>.Ref.PlaySFX(7, v3SpawnPos);
+        Singleton<SoundSystem>.Ref.PlaySFX((int)SoundType.SFX_STANDUP, v3SpawnPos);
     }
 }

@@ -152,7 +152,7 @@ public class GObject : MonoBehaviour
 				Singleton<PlayerData>.Ref.Game.PhotonPlayerDic.Add(m_iId, rMessageInfo.sender);
 
 				Instantiate(Resources.Load("Objects/Fx/F07"), transform.position, transform.rotation);
-				Singleton<SoundSystem>.Ref.PlaySFX(7, transform.position);
+				Singleton<SoundSystem>.Ref.PlaySFX((int)SoundType.SFX_STANDUP, transform.position);
 
 				// Send Data
 				Singleton<MessageSystem>.Ref.SendMessage("CompRobot.SetTeamId", m_iId, m_iId, rData[1]); // TeamId

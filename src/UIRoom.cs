@@ -45,7 +45,7 @@ public class UIRoom : MonoBehaviour
 
     private IEnumerator FadeOut(int iVilTid)
     {
-		Screen.sleepTimeout = -2;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
         m_rBack.enabled = false;
         m_rCountdown.gameObject.SetActive(true);
         for (int i = 3; i > 0; i--)
@@ -72,14 +72,14 @@ public class UIRoom : MonoBehaviour
 
     public void GotoBack()
     {
-		Screen.sleepTimeout = -2;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
         Singleton<PlayerData>.Ref.Lobby.MessageBar(Singleton<TableSystem>.Ref.MessageTable[1][Singleton<GameData>.Ref.GetGVar("LOCALE").IVal].m_strMessage);
         PhotonNetwork.LeaveRoom();
     }
 
     public void JoinedRoom()
     {
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         for (int i = 0; i < 6; i++)
         {
             m_rIndices[i] = false;

@@ -108,7 +108,7 @@ namespace UnityEngine
 	{
 		public static int width = 960, height = 640, sleepTimeout;
 	}
-	public static class SleepTimeout { public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
