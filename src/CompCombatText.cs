@@ -89,7 +89,7 @@ public class CompCombatText : CompBase
 
     public IEnumerator Pop(string strText, Color rColor)
     {
-        // Create combat test game object
+        // Create combat text game object
         GameObject rCombatText = m_rObjectPool.Pop(null);
         // Pooled objects keep their last target and label offset, so both are reset on every
         // reuse.

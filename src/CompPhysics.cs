@@ -164,7 +164,7 @@ public class CompPhysics : CompBase
                     float fDegree = MathUtil.AngleAroundAxis(transform.forward, (rCollider.transform.position - transform.position).normalized, Vector3.up);
                     transform.rotation *= Quaternion.Euler(Vector3.up * fDegree);
                 }
-                // Runs an action with values 0 and 0.06.
+                // Hit stop: the animation halts for 0.06 s.
                 Singleton<MessageSystem>.Ref.SendMessage("CompAction.RunAction", m_rOwner.Id, m_rOwner.Id, ActionSpeed.Create(0.0f, 0.06f));
                 // The contact point is the nearest point on the target to the active part, or to
                 // the body if no part is active.
